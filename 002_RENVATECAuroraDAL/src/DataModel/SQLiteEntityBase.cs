@@ -1,0 +1,8 @@
+namespace RENVATEC.Aurora.DAL.DataModel
+{
+    public class SQLiteEntityBase
+    {
+        public int id
+        { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using System.Windows.Media.Imaging;
+
+namespace RENVATEC.AuroraV5.Common
+{
+    public class AlarmStateToImageConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            int state = System.Convert.ToInt32(value);
+            switch (state)
+            {
+                case 0:
+                    return new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/Images/CallNormal.png", UriKind.Absolute));
+                case 1:
+                    return new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/Images/Call.png", UriKind.Absolute));
+                default:
+                    return new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/Images/CallNormal.png", UriKind.Absolute));
+            }
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return null;
+        }
+    }
+}
