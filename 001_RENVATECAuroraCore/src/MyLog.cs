@@ -137,12 +137,12 @@ namespace RENVATEC.Aurora.Core
             WriteLog(msg,Level.WARN, type);
         }
 
-        public static void Logger_Error(Exception ex, LogType type)
+        public static void Logger_Error(Exception ex, LogType type = LogType.PCClient)
         {
             WriteLog(ex,Level.ERROR, type);
         }
 
-        public static void Logger_Error(String msg, LogType type)
+        public static void Logger_Error(String msg, LogType type = LogType.PCClient)
         {
             WriteLog(msg,Level.ERROR, type);
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace RENVATEC.Aurora.Core
 {
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, AllowMultiple = false)]
     class ProtocalAttribute : VersionAttribute
     {
         public Byte GroupID { get; set; }

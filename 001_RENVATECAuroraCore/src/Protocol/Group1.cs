@@ -11,6 +11,25 @@ namespace RENVATEC.Aurora.Core.Protocol
     internal abstract class Group1
     {
         /// <summary>
+        /// 组号 0x01
+        /// </summary>
+        internal static readonly GroupID GroupID = new GroupID(0x01);
+
+        /// <summary>
+        /// 命令号，取自各方法的 [Protocal] CmdID
+        /// </summary>
+        internal enum Group1CmdType : byte
+        {
+            GetDevicesInfo = 0x02, GetSystemLanguage = 0x03, SetSystemLanguage = 0x04, GetSystemTime = 0x05,
+            SetSystemTime = 0x06, GetSystemDateFormat = 0x07, SetSystemDateFormat = 0x08, SetBoxName = 0x09,
+            SetDeviceNetwork = 0x0A, GetAlarmRate = 0x0B, SetAlarmRate = 0x0C, GetWCGInfo = 0x10, SetWCGInfo = 0x11,
+            GetVideoOutInfo = 0x12, SetVideoInfo = 0x13, GetAudioInfo = 0x14, SetAudioInfo = 0x15, GetTSLInfo = 0x16,
+            SetTSLInfo = 0x17, GetBoxTemperature = 0x20, GetBoxFanInfo = 0x21, GetLanguageCount = 0x30,
+            GetLangDicInfo = 0x31, SetLangDicInfo = 0x32, GetLangFontInfo = 0x33, SetLangFontInfo = 0x34,
+            DelectLanguage = 0x35, ExportSystemConfig = 0x50, ImportSystemConfig = 0x51, RestFactory = 0xF0,
+        }
+
+        /// <summary>
         /// 获取设备版本信息
         /// </summary>
         [Protocal("1.0", CmdID = 0x2)]
