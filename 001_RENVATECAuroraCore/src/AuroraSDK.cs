@@ -112,12 +112,15 @@ namespace RENVATEC.Aurora.Core
 		/// <returns></returns>
 		public static ReMsgInfo SearchDevice(string localAddr = null)
 		{
-			// Discovery sends one multicast query, then collects replies for five seconds, so this
-			// call always blocks about that long, even if the network is silent.
+			// Discovery sends one query, then collects replies for five seconds, so this call
+			// always blocks about that long, even if the network is silent. The query goes to the
+			// multicast group unless discovery.conf or AURORA_DISCOVERY_TARGET names another
+			// target (DiscoveryConf); a malformed setting throws here, before the try.
 			ReMsgInfo msg = new ReMsgInfo();
 			List<BoxInfo> data = new List<BoxInfo>();
-			IPAddress add = IPAddress.Parse(Protocol.Cmd.Multi_IP);
-			IPEndPoint remoteEP = new IPEndPoint(add, Protocol.Cmd.Multi_Port);
+			IPEndPoint remoteEP = DiscoveryConf.GetTarget() ?? new IPEndPoint(IPAddress.Parse(Protocol.Cmd.Multi_IP), Protocol.Cmd.Multi_Port);
+			IPAddress add = remoteEP.Address;
+			bool isMulticast = (add.GetAddressBytes()[0] & 0xF0) == 0xE0;
 			// Binding to the multicast port locally means a second concurrent SearchDevice, or
 			// another program holding that port, makes this constructor throw outside the try, and
 			// the exception reaches the caller.
@@ -126,15 +129,15 @@ namespace RENVATEC.Aurora.Core
 				try
 				{
 					udpClinet.EnableBroadcast = true;
-					// A null localAddr also enters this branch, and IPAddress.Parse(null) throws;
-					// the outer catch then reports a failed search. Only "" joins on the default
-					// interface.
-					if (localAddr != "")
+					// Only a multicast target is joined. There a null localAddr also enters this
+					// branch, and IPAddress.Parse(null) throws; the outer catch then reports a
+					// failed search. Only "" joins on the default interface.
+					if (isMulticast && localAddr != "")
 					{
 						IPAddress localAdd = IPAddress.Parse(localAddr);
 						udpClinet.JoinMulticastGroup(add, localAdd);
 					}
-					else
+					else if (isMulticast)
 					{
 						udpClinet.JoinMulticastGroup(add);
 					}
@@ -245,9 +248,12 @@ namespace RENVATEC.Aurora.Core
 				}
 				finally
 				{
-					// The group is left on every exit path, including failures after the join. If
-					// the join itself failed, DropMulticastGroup may throw from here.
-					udpClinet.DropMulticastGroup(add);
+					// A multicast group is left on every exit path, including failures after the
+					// join. If the join itself failed, DropMulticastGroup may throw from here.
+					if (isMulticast)
+					{
+						udpClinet.DropMulticastGroup(add);
+					}
 				}
 			}
 		}

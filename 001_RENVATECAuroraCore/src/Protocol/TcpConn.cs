@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,8 +118,12 @@ namespace RENVATEC.Aurora.Core.Protocol
         {
             if (socket.Connected)
             {
-                // 设置Socket的状态监测Keep-Alive实现
-                socket.IOControl(IOControlCode.KeepAliveValues, GetKeepAliveData(1, 2000, 1000), null);
+                // 设置Socket的状态监测Keep-Alive实现. IOControl, which sets the 2 s / 1 s timings,
+                // works only on Windows; elsewhere the system's keep-alive timings apply.
+                if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+                {
+                    socket.IOControl(IOControlCode.KeepAliveValues, GetKeepAliveData(1, 2000, 1000), null);
+                }
                 socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
 
               
@@ -453,8 +458,11 @@ namespace RENVATEC.Aurora.Core.Protocol
                 {
                     if (socket.Connected)
                     {
-                        //设置Socket的状态监测Keep-Alive实现
-                        socket.IOControl(IOControlCode.KeepAliveValues, GetKeepAliveData(1, 2000, 1000), null);
+                        //设置Socket的状态监测Keep-Alive实现 (timings on Windows only, as in PushRevice)
+                        if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+                        {
+                            socket.IOControl(IOControlCode.KeepAliveValues, GetKeepAliveData(1, 2000, 1000), null);
+                        }
                         socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
                     }
                     return socket.Connected;
