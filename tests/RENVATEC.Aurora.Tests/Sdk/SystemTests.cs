@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using RENVATEC.Aurora.Core;
+using RENVATEC.Aurora.Core.Entity;
+using Xunit;
+using static RENVATEC.Aurora.Tests.Sdk.Box;
+
+namespace RENVATEC.Aurora.Tests.Sdk
+{
+    /// <summary>
+    /// Group 1 (system) calls: each value set is read back from the stand-in.
+    /// </summary>
+    [Collection("Sdk")]
+    public class SystemTests
+    {
+        [Fact]
+        public void BoxNameAndNetwork_AreReadBackInTheBoxInfo()
+        {
+            using (var box = new Box())
+            {
+                Ok(AuroraSDK.SetBoxName(box.Key, "演示墙 A"));
+                Ok(AuroraSDK.SetBoxNetwork(box.Key, "127.0.1.20", "255.255.0.0", "127.0.1.1"));
+                var info = (BoxInfo)Ok(AuroraSDK.GetBoxInfo(box.Key));
+                Assert.Equal(("演示墙 A", "127.0.1.20", "255.255.0.0", "127.0.1.1"), (info.BoxName, info.BoxIP, info.BoxMask, info.BoxGateway));
+            }
+        }
+
+        [Fact]
+        public void LanguageDateFormatAndAlarmRate_AreReadBack()
+        {
+            using (var box = new Box())
+            {
+                Ok(AuroraSDK.SetSystemLanguage(box.Key, (byte)LanguageType.CHINESE));
+                Ok(AuroraSDK.SetSystemDateFormat(box.Key, (byte)DateFormat.ddMMyyyy));
+                Ok(AuroraSDK.SetAlarmRate(box.Key, 12));
+                Assert.Equal((byte)LanguageType.CHINESE, (byte)Ok(AuroraSDK.GetSystemLanguage(box.Key)));
+                Assert.Equal((byte)DateFormat.ddMMyyyy, (byte)Ok(AuroraSDK.GetSystemDataFormat(box.Key)));
+                Assert.Equal(12, (byte)Ok(AuroraSDK.GetAlarmRate(box.Key)));
+            }
+        }
+
+        [Fact]
+        public void AudioTslAndWcg_AreReadBack()
+        {
+            using (var box = new Box())
+            {
+                var audio = new AudioOutSetting { volume = 37, sourceGroup = SourceGroup.Analog2 };
+                audio.audioChannel.CH3_4 = true;
+                Ok(AuroraSDK.SetAudioInfoService(box.Key, audio));
+                Same(audio, Ok(AuroraSDK.GetAudioInfoService(box.Key)));
+
+                var tsl = new TSL { TSLProtocol = TSLProtocolVesion.UMD5, comBaudRate = ComBaudRate.B57600, comParity = ComParity.Even, Port = 8900 };
+                Ok(AuroraSDK.SetBoxTSLInfo(box.Key, tsl));
+                Same(tsl, Ok(AuroraSDK.GetTSLInfo(box.Key)));
+
+                Ok(AuroraSDK.SetWCGInfo(box.Key, (byte)WCGType.TYPE_2, (byte)WCGType.TYPE_1));
+                var wcg = (WCG)Ok(AuroraSDK.GetWCGInfo(box.Key));
+                Assert.Equal((WCGType.TYPE_2, WCGType.TYPE_1), (wcg.hd_wcgType, wcg.uhd_wcgType));
+            }
+        }
+
+        [Fact]
+        public void VideoOut_IsReadBackPerCanvas()
+        {
+            using (var box = new Box())
+            {
+                var canvas = new CanvasInfo { CanvasID = 0, CanvasWidth = 1920, CanvasHeight = 2160, ScreenCount = 2, ScreenRow = 2, ScreenClounm = 1 };
+                canvas.ScreenInfos.Add(new ScreenInfo { CanvasID = 0, ScreenID = 0, OutputMode = OutputMode.HD, OutputResolution = Resolution.Defines[2] });
+                canvas.ScreenInfos.Add(new ScreenInfo { CanvasID = 0, ScreenID = 1, OutputMode = OutputMode.FOUR_K, OutputResolution = Resolution.Defines[7] });
+                Ok(AuroraSDK.SetVideoOutInfo(box.Key, canvas));
+                Same(canvas, Ok(AuroraSDK.GetVideoOutInfo(box.Key, 0)));
+                // The other canvas keeps the start state.
+                Assert.Equal(4, ((CanvasInfo)Ok(AuroraSDK.GetVideoOutInfo(box.Key, 0xFF))).ScreenInfos.Count);
+            }
+        }
+
+        [Fact]
+        public void TemperatureAndFans_ArriveAsPushes()
+        {
+            using (var box = new Box())
+            {
+                AuroraSDK.Aurora_RegistPushService(box.Key);
+                box.Device.Group1.Temperature = 515;
+                var t = box.Push<PushBoxTemperature>(() => AuroraSDK.GetBoxTemperature(box.Key));
+                Assert.Equal((515, 401), (t.BoxT, t.BoxP0));
+
+                var fans = box.Push<List<PushFanInfo>>(() => AuroraSDK.GetFanInfos(box.Key));
+                Assert.Equal(new[] { (1, 0), (2, 0), (3, 0), (4, 1) }, fans.Select(f => (f.FanID, f.FansState)));
+            }
+        }
+
+        [Theory]
+        [InlineData("1.2")]
+        [InlineData("1.3")]
+        public void SystemTime_IsSetAndArrivesAsAPush(string protocol)
+        {
+            using (var box = new Box(protocol))
+            {
+                AuroraSDK.Aurora_RegistPushService(box.Key);
+                var when = new DateTime(2031, 2, 3, 4, 5, 6, 700);
+                Ok(AuroraSDK.SetSystemTime(box.Key, when));
+                var now = box.Push<DateTime>(() => AuroraSDK.GetSystemTime(box.Key));
+                // Before 1.3 the milliseconds are neither set nor pushed.
+                Assert.InRange(now, when.AddMilliseconds(-700), when.AddSeconds(3));
+            }
+        }
+
+        [Fact]
+        public void LanguageDictionaryAndFont_AreUploadedDownloadedAndDeleted()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "aurora-lang-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            using (var box = new Box())
+            {
+                try
+                {
+                    string dic = string.Concat(Enumerable.Range(0, 200).Select(i => $"<w k=\"{i}\">词条 {i}</w>\n"));
+                    File.WriteAllText(Path.Combine(dir, "dic.xml"), dic);
+                    byte[] font = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
+                    File.WriteAllBytes(Path.Combine(dir, "font.ttf"), font);
+
+                    Ok(AuroraSDK.SaveLanguageDicFile(box.Key, Path.Combine(dir, "dic.xml")));
+                    Ok(AuroraSDK.SaveLanguageFontFile(box.Key, Path.Combine(dir, "font.ttf"), "custom.ttf", _ => { }));
+                    Assert.Equal(3, (byte)Ok(AuroraSDK.GetLanguageCount(box.Key)));
+                    var gotDic = (object[])Ok(AuroraSDK.GetLangDicFile(box.Key, 2));
+                    Assert.Equal(Encoding.UTF8.GetBytes(dic), ((List<byte>)gotDic[1]).ToArray());
+                    var gotFont = (object[])Ok(AuroraSDK.GetLangFontFile(box.Key, 2));
+                    Assert.Equal("custom.ttf", gotFont[0]);
+                    Assert.Equal(font, ((List<byte>)gotFont[1]).ToArray());
+                    Ok(AuroraSDK.SetSystemLanguage(box.Key, (byte)LanguageType.CUSTOM));
+
+                    Ok(AuroraSDK.DelectCustomLanguage(box.Key, 2));
+                    Assert.Equal(2, (byte)Ok(AuroraSDK.GetLanguageCount(box.Key)));
+                    Assert.Equal((byte)LanguageType.ENGLISH, (byte)Ok(AuroraSDK.GetSystemLanguage(box.Key)));
+                    Assert.Equal("02", AuroraSDK.GetLangFontFile(box.Key, 2).ErrorMsg);
+                }
+                finally
+                {
+                    Directory.Delete(dir, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void SystemConfig_IsExportedResetAndImported()
+        {
+            using (var box = new Box())
+            {
+                var source = ((List<InputSource>)Ok(AuroraSDK.GetSourceInfo(box.Key)))[0];
+                source.ISName = "Camera 1";
+                Ok(AuroraSDK.SetSourceInfo(box.Key, source));
+                Ok(AuroraSDK.SetBoxName(box.Key, "Exported"));
+                Ok(AuroraSDK.SetAlarmRate(box.Key, 9));
+                byte[] config = ((List<byte>)Ok(AuroraSDK.ExportSystemConfigService(box.Key, 1, 1, 1))).ToArray();
+                Func<(string, byte, string)> read = () => (((BoxInfo)Ok(AuroraSDK.GetBoxInfo(box.Key))).BoxName, (byte)Ok(AuroraSDK.GetAlarmRate(box.Key)),
+                                                           ((List<InputSource>)Ok(AuroraSDK.GetSourceInfo(box.Key)))[0].ISName);
+
+                Ok(AuroraSDK.RestFactory(box.Key));
+                Assert.Equal(("Aurora-1600", (byte)5, "IN 1"), read());
+
+                Ok(AuroraSDK.ImportSystemConfigService(box.Key, config));
+                Assert.Equal(("Exported", (byte)9, "Camera 1"), read());
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpgrade_SendsTheWholeImage()
+        {
+            using (var box = new Box(connect: false))
+            {
+                byte[] image = Enumerable.Range(0, 4000).Select(i => (byte)(i * 13 + 1)).ToArray();
+                var steps = new List<string>();
+                Ok(AuroraSDK.FirmwareUpgrade(box.Ip, image, steps.Add));
+                // Three 1450-byte blocks, the last padded with zeros.
+                Assert.Equal(image.Concat(new byte[3 * 1450 - 4000]), box.Device.FirmwareImage);
+                Assert.Equal(new[] { "Prepare Start...", "Prepare End...", "Erase Start...", "Erase End...", "Upload Start..." }, steps.Take(5));
+                Assert.Equal("Upgrade End...", steps.Last());
+            }
+        }
+    }
+}
