@@ -3,7 +3,6 @@
 // get call returns.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -44,6 +43,7 @@ namespace AuroraDevice
     {
         private readonly object gate = new object();
         private readonly List<TcpClient> links = new List<TcpClient>();
+        private readonly List<TcpClient> upgrades = new List<TcpClient>();
         private readonly List<Thread> threads = new List<Thread>();
         private TcpListener cmdListener, upgradeListener;
         private UdpClient discovery;
@@ -83,9 +83,11 @@ namespace AuroraDevice
         /// <summary>Command links now open.</summary>
         public int LinkCount { get { lock (links) return links.Count; } }
 
+        /// <summary>Starts listening; only a loopback address is accepted.</summary>
         public Device Start()
         {
             IPAddress ip = IPAddress.Parse(Options.Ip);
+            if (!IPAddress.IsLoopback(ip)) throw new ArgumentException("the stand-in listens on loopback addresses only: " + Options.Ip);
             cmdListener = new TcpListener(ip, Options.Port);
             cmdListener.Start();
             upgradeListener = new TcpListener(ip, Options.UpgradePort);
@@ -119,6 +121,7 @@ namespace AuroraDevice
             upgradeListener?.Stop();
             discovery?.Close();
             DropLinks();
+            lock (upgrades) upgrades.ForEach(c => c.Close());
             foreach (var t in threads) t.Join(2000);
         }
 
@@ -188,7 +191,7 @@ namespace AuroraDevice
                 int n;
                 while (!stopped && (n = s.Read(chunk, 0, chunk.Length)) > 0)
                 {
-                    buf.AddRange(chunk.Take(n));
+                    buf.AddRange(new ArraySegment<byte>(chunk, 0, n));
                     while (Frame.TryTakeRequest(buf, out byte gid, out byte cid, out byte[] payload))
                     {
                         Reply r = Handle(gid, cid, payload);
@@ -239,6 +242,7 @@ namespace AuroraDevice
         /// </summary>
         private void UpgradeLink(TcpClient c)
         {
+            lock (upgrades) upgrades.Add(c);
             var buf = new List<byte>();
             var image = new List<byte>();
             int step = 0; // 1 prepared, 2 erased, 3 writing
@@ -249,7 +253,7 @@ namespace AuroraDevice
                 int n;
                 while (!stopped && (n = s.Read(chunk, 0, chunk.Length)) > 0)
                 {
-                    buf.AddRange(chunk.Take(n));
+                    buf.AddRange(new ArraySegment<byte>(chunk, 0, n));
                     while (Frame.TryTakeUpgrade(buf, out byte target, out byte op, out byte[] data))
                     {
                         bool ok = true;
@@ -278,6 +282,7 @@ namespace AuroraDevice
                 }
             }
             catch (Exception) { }
+            lock (upgrades) upgrades.Remove(c);
             c.Close();
         }
     }

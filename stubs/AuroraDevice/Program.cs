@@ -13,7 +13,12 @@ namespace AuroraDevice
         public static int Main(string[] args)
         {
             var o = new DeviceOptions();
-            for (int i = 0; i + 1 < args.Length; i += 2)
+            if (args.Length % 2 != 0)
+            {
+                Console.Error.WriteLine("options: --ip --port --discovery-port --upgrade-port --protocol --name, each with a value");
+                return 2;
+            }
+            for (int i = 0; i < args.Length; i += 2)
             {
                 string v = args[i + 1];
                 switch (args[i])
@@ -28,11 +33,6 @@ namespace AuroraDevice
                         Console.Error.WriteLine("unknown option " + args[i]);
                         return 2;
                 }
-            }
-            if (args.Length % 2 != 0)
-            {
-                Console.Error.WriteLine("options: --ip --port --discovery-port --upgrade-port --protocol --name, each with a value");
-                return 2;
             }
             using (var quit = new ManualResetEventSlim())
             using (var device = new Device(o).Start())

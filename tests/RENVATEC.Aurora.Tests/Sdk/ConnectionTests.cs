@@ -19,6 +19,7 @@ namespace RENVATEC.Aurora.Tests.Sdk
             using (var box = new Box(connect: false, name: "Wall 7"))
             {
                 string conf = Path.Combine(StaticFileConfig.SystemConfigPath, "discovery.conf");
+                System.Environment.SetEnvironmentVariable("AURORA_DISCOVERY_TARGET", null);
                 File.WriteAllText(conf, "# stand-in\ntarget=" + box.Ip + ":19875\n");
                 try
                 {
