@@ -88,11 +88,20 @@ namespace AuroraDevice
         {
             IPAddress ip = IPAddress.Parse(Options.Ip);
             if (!IPAddress.IsLoopback(ip)) throw new ArgumentException("the stand-in listens on loopback addresses only: " + Options.Ip);
-            cmdListener = new TcpListener(ip, Options.Port);
-            cmdListener.Start();
-            upgradeListener = new TcpListener(ip, Options.UpgradePort);
-            upgradeListener.Start();
-            discovery = new UdpClient(new IPEndPoint(ip, Options.DiscoveryPort));
+            try
+            {
+                cmdListener = new TcpListener(ip, Options.Port);
+                cmdListener.Start();
+                upgradeListener = new TcpListener(ip, Options.UpgradePort);
+                upgradeListener.Start();
+                discovery = new UdpClient(new IPEndPoint(ip, Options.DiscoveryPort));
+            }
+            catch (SocketException)
+            {
+                // A port already taken: release what was opened.
+                Stop();
+                throw;
+            }
             Run(() => AcceptLoop(cmdListener, CommandLink));
             Run(() => AcceptLoop(upgradeListener, UpgradeLink));
             Run(DiscoveryLoop);
