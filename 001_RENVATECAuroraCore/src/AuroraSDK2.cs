@@ -1184,7 +1184,7 @@ namespace RENVATEC.Aurora.Core
         /// <param name="temp_id"></param>
         /// <param name="win_id"></param>
         /// <returns></returns>
-        public static ReMsgInfo GetTempleteWindows(string Key, byte canvas_id, byte temp_id, byte[] win_ids)
+        public static ReMsgInfo GetTempleteWindows(string Key, byte canvas_id, byte temp_id, byte[] win_ids = null)
         {
             ReMsgInfo msg = new ReMsgInfo();
             try
@@ -1270,7 +1270,7 @@ namespace RENVATEC.Aurora.Core
         /// <param name="temp_id"></param>
         /// <param name="analogclock_ids"></param>
         /// <returns></returns>
-        public static ReMsgInfo GetTempleteAnalogClocks(string Key, byte canvas_id, byte temp_id, byte[] analogclock_ids)
+        public static ReMsgInfo GetTempleteAnalogClocks(string Key, byte canvas_id, byte temp_id, byte[] analogclock_ids = null)
         {
             ReMsgInfo msg = new ReMsgInfo();
             try
@@ -1612,7 +1612,7 @@ namespace RENVATEC.Aurora.Core
         /// <param name="temp_id"></param>
         /// <param name="analogclock_ids"></param>
         /// <returns></returns>
-        public static ReMsgInfo GetTempleteDigtalClocks(string Key, byte canvas_id, byte temp_id, byte[] digtalclock_ids)
+        public static ReMsgInfo GetTempleteDigtalClocks(string Key, byte canvas_id, byte temp_id, byte[] digtalclock_ids = null)
         {
             ReMsgInfo msg = new ReMsgInfo();
             try
@@ -1912,7 +1912,7 @@ namespace RENVATEC.Aurora.Core
         /// <param name="temp_id"></param>
         /// <param name="analogclock_ids"></param>
         /// <returns></returns>
-        public static ReMsgInfo GetTempleteCountdownClocks(string Key, byte canvas_id, byte temp_id, byte[] countdownclock_ids)
+        public static ReMsgInfo GetTempleteCountdownClocks(string Key, byte canvas_id, byte temp_id, byte[] countdownclock_ids = null)
         {
             ReMsgInfo msg = new ReMsgInfo();
             try

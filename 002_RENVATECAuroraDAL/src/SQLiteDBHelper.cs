@@ -234,7 +234,7 @@ namespace RENVATEC.Aurora.DAL
         /// <param name="sql">SQL命令</param>
         /// <param name="param">参数值</param>
         /// <returns>受影响的行数</returns>
-        public static int Execute(string sql, object param)
+        public static int Execute(string sql, object param = null)
         {
             using (IDbConnection conn = new SQLiteConnection(SQLiteConnStr))
             {

@@ -1,16 +1,8 @@
 using System;
 using System.IO;
 using System.Xml;
-using RENVATEC.HDControl.Models;
-using RENVATEC.HDControl.Models.InputModel;
-using RENVATEC.HDControl.Models.OutputModel;
-using RENVATEC.HDControl.Models.Models.OutputModel;
-using RENVATEC.HDControl.Models.Models;
 
-using RENVATEC.AuroraV5.UI;
 using System.Xml.Serialization;
-using RENVATEC.Aurora.DAL.Common;
-using RENVATEC.Aurora.DAL.OperateDB;
 
 namespace RENVATEC.AuroraV5.Common
 {

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
 using GalaSoft.MvvmLight.Messaging;
-using RENVATEC.AuroraV5.LocalService;
+using MessageBox = RENVATEC.HDControl.Controls.MessageBox;
 
 namespace RENVATEC.AuroraV5.MyUserControl.Main
 {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
-using RENVATEC.AuroraV5.MyClass;
-using MyClass;
 
 namespace RENVATEC.AuroraV5.MyUserControl.SystemConf
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
-using RENVATEC.AuroraV5.MyClass;
 
 namespace RENVATEC.AuroraV5.MyUserControl.SystemConf
 {

@@ -2,13 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
-using RENVATEC.AuroraV5.MyClass.Device;
-using RENVATEC.AuroraV5.MyClass.Inpu;
-using RENVATEC.AuroraV5.MyClass.ResolutionMode;
-using RENVATEC.AuroraV5.MyClass.Slot;
-using RENVATEC.AuroraV5.MyUserControl.Common;
-using RENVATEC.AuroraV5.MyClass;
-using RENVATEC.AuroraV5.MyClass.Message;
 
 namespace RENVATEC.AuroraV5.MyUserControl.SystemConf
 {

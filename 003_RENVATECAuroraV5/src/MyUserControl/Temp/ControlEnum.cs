@@ -31,6 +31,16 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         s250 = 9,
         [System.ComponentModel.Description("300%")]
         s300 = 10,
+        /// <summary>
+        /// 自定义（= sdefault，调用方使用的名称）
+        /// </summary>
+        [System.ComponentModel.Description("自定义")]
+        UserCustom = sdefault,
+        /// <summary>
+        /// 最佳（= optimum，调用方使用的名称）
+        /// </summary>
+        [System.ComponentModel.Description("最佳")]
+        OptimumSize = optimum,
     }
     public enum WallModeEnum
     {
@@ -90,6 +100,8 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         SW = 6,//左下
         W = 7,//正左
         NW = 8,//左上
+        CENTER = DEFAULT,//中间（= DEFAULT）
+        MiddleMiddle = DEFAULT,//中间（= DEFAULT）
     }
     public enum MouseType
     {
@@ -125,7 +137,14 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         AnalogClock,
         DigtalClock,
         CountdownClock,
-
+        /// <summary>
+        /// = CursorArrow（调用方使用的名称）
+        /// </summary>
+        Default = CursorArrow,
+        /// <summary>
+        /// = ISWindow（调用方使用的名称）
+        /// </summary>
+        Window = ISWindow,
 
     }
 }

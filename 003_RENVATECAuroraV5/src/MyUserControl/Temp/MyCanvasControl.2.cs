@@ -1,14 +1,10 @@
 using RENVATEC.Aurora.Core;
-using RENVATEC.Aurora.Core.Elements;
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.Common;
-using RENVATEC.AuroraV5.MyUserControl.PropertyControl;
 using RENVATEC.HDControl.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using UserControl = System.Windows.Controls.UserControl;
-using static RENVATEC.AuroraV5.MyUserControl.WindowDesignEvents;
-using static RENVATEC.AuroraV5.MyUserControl.WindowDesign;
 using System.Xml.Serialization;
 using RENVATEC.AuroraV5.ViewModel;
 

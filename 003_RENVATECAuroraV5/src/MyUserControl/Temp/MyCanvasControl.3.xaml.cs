@@ -1,8 +1,6 @@
 using RENVATEC.AuroraV5.Common;
 using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
-using RENVATEC.AuroraV5.MyUserControl.Modes.Temple;
-using RENVATEC.AuroraV5.TouchedView.Templates;
 using RENVATEC.HDControl.Controls;
 using System;
 using System.Windows;

@@ -1,7 +1,5 @@
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.Common;
-using RENVATEC.AuroraV5.Helper;
-using RENVATEC.AuroraV5.MyUserControl.ToolKit;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,19 +15,6 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
 	/// </summary>
 	public partial class MyCanvasControl : UserControl
 	{
-		double sizeScale;
-
-		public double SizeScale
-		{
-			get { return sizeScale; }
-			set
-			{
-				sizeScale = value;
-			}
-		}
-
-		System.Windows.Media.Brush Brush;
-
 		public void RefreshwindowsAudioTable(String ISID)
 		{
 			// int.Parse throws when ISID is not a whole number. Every window bound to that source
@@ -143,13 +128,6 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
 				}
 			}
 		}
-
-		/// <summary>
-		/// Both lists are read when assigning new ids and layers, so they must be set before any
-		/// new window or clock is created.
-		/// </summary>
-		public List<ISWindow> iSWindows;
-		public List<AnaLogClock> AnaLogClocks;
 
 		public void RefreshWindowsOSDMode(MyWindowControl myWindow)
 		{

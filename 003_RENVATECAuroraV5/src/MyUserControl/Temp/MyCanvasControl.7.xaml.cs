@@ -7,11 +7,8 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using RENVATEC.AuroraV5.Common;
-using RENVATEC.AuroraV5.Control;
-using RENVATEC.AuroraV5.MyUserControl.Log;
 using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
-using RENVATEC.HDControl.Controls.Base;
 using RENVATEC.Aurora.DAL;
 
 namespace RENVATEC.AuroraV5.MyUserControl.Temp

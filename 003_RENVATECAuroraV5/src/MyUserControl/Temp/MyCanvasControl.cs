@@ -1,6 +1,5 @@
 using RENVATEC.AuroraV5.Common;
 using RENVATEC.AuroraV5.Messages;
-using RENVATEC.AuroraV5.Models;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
 using RENVATEC.AuroraV5.ViewModel;
 using RENVATEC.AuroraV5.ViewModel.Temp;
@@ -26,7 +25,6 @@ using Rectangle = System.Windows.Shapes.Rectangle;
 using UserControl = System.Windows.Controls.UserControl;
 using Line = System.Windows.Shapes.Line;
 using TextBlock = System.Windows.Controls.TextBlock;
-using RENVATEC.AuroraV5.MyUserControl.EditorControl;
 
 namespace RENVATEC.AuroraV5.MyUserControl.Temp
 {

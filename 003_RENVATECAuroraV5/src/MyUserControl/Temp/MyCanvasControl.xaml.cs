@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight.Messaging;
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
-using RENVATEC.AuroraV5.Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;

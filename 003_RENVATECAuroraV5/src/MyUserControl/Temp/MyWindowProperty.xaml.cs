@@ -1,7 +1,4 @@
-using RENVATEC.Aurora.Model.DataBaseModel;
-using RENVATEC.Aurora.Model.RENVATECAuroraModel;
 using RENVATEC.HDControl.Controls;
-using RENVATEC.LayoutManager.ControlDB.Element;
 using System;
 using System.Windows;
 using System.Windows.Controls;

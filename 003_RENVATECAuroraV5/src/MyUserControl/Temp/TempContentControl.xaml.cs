@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
 using RENVATEC.AuroraV5.Common;
-using RENVATEC.AuroraV5.CoreBusiness;
 using RENVATEC.AuroraV5.Messages;
 using RENVATEC.HDControl.Controls;
 using System.Windows;

@@ -142,7 +142,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
 
                     if (box.boxInfo.BoxState == CMD.CONENCTED)
                     {
-                        ReMsgInfo info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
+                        info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
                         if (info.Sign == false)
                         {
                             inSource.SourceGroupa = SGroup;
@@ -187,7 +187,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
 
                     if (box?.boxInfo.BoxState == CMD.CONENCTED)
                     {
-                        ReMsgInfo info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
+                        info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
                         if (info.Sign == false)
                         {
                             inSource.uMDType = uMDType;
@@ -241,7 +241,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
                     inSource.UMDID = Int32.Parse(txtUMDId.Text);
                     if (box.boxInfo.BoxState == CMD.CONENCTED)
                     {
-                        ReMsgInfo info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
+                        info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
                         if (info.Sign == false)
                         {
                             txtUMDId.Text = idOldValue.ToString();
@@ -265,7 +265,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
 
                     if (box?.boxInfo.BoxState == CMD.CONENCTED)
                     {
-                        ReMsgInfo info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
+                        info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
                         if (info.Sign == false)
                         {
                             inSource.ISAlarmSwitchState = isAlarmOldValue;
@@ -285,7 +285,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
 
                     if (box?.boxInfo.BoxState == CMD.CONENCTED)
                     {
-                        ReMsgInfo info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
+                        info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
                         if (info.Sign == false)
                         {
                             inSource.ISAlarmSwitchState = isAlarmOldValueAL;
@@ -305,7 +305,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
 
                     if (box?.boxInfo.BoxState == CMD.CONENCTED)
                     {
-                        ReMsgInfo info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
+                        info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
                         if (info.Sign == false)
                         {
                             inSource.ISAlarmSwitchState = isAlarmOldValueVBL;
@@ -349,7 +349,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
 
                     if (box?.boxInfo.BoxState == CMD.CONENCTED)
                     {
-                        ReMsgInfo info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
+                        info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
                         if (info.Sign == false)
                         {
                             txtBlackthreshold.Text = blackthresholdOldValue.ToString();
@@ -399,7 +399,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
                         // reverted and is told the setting is not allowed, so it is never sent.
                         if (double.Parse(box?.boxInfo.ProtocalVersion) >= 1.2)
                         {
-                            ReMsgInfo info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
+                            info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
                             if (info.Sign == false)
                             {
 
@@ -427,7 +427,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
                         //修改后方法
                         if (box?.boxInfo.BoxState == CMD.CONENCTED)
                         {
-                            ReMsgInfo info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
+                            info = AuroraSDK.SetSourceInfo(box.boxInfo.ConKey, inSource);
                             if (info.Sign == false)
                             {
                                 inSource.SD169 = oldValueSD169;

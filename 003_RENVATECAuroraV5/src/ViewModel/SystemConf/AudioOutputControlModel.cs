@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using RENVATEC.Aurora.Common.Language;
 using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.Common;

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
+using MessageBox = RENVATEC.HDControl.Controls.MessageBox;
 
 namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
     /// <summary>

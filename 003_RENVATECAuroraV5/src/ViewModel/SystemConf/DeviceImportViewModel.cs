@@ -14,6 +14,7 @@ using RENVATEC.HDControl.Controls;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
+using MessageBox = RENVATEC.HDControl.Controls.MessageBox;
 
 namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
     /// <summary>

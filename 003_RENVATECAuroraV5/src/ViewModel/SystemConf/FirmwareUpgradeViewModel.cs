@@ -11,6 +11,7 @@ using RENVATEC.HDControl.Controls;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
+using MessageBox = RENVATEC.HDControl.Controls.MessageBox;
 
 namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
     /// <summary>

@@ -7,7 +7,6 @@ using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.Aurora.Core;
 using RENVATEC.AuroraV5.Common;
 using RENVATEC.AuroraV5.Messages;
-using RENVATEC.AuroraV5.Model.Socket;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
 using RENVATEC.AuroraV5.MyUserControl.Temp;
 using RENVATEC.AuroraV5.Properties;
@@ -772,7 +771,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             // 1080 for both sides to choose between showing the UHD or HD controls.
             if (SelectResolution.HActivePixels > 1920 && SelectResolution.VActivePixels > 1080)
             {
-                uhd = SysConfig.canvasInfo.ScreenInfos[0].OutputMode;
+                uhd = SysConfig.canvasInfo.ScreenInfos[0].OutputMode == OutputMode.FOUR_K ? UHDOutPut.V4 : UHDOutPut.V1;
             }
             else
             {

@@ -7,7 +7,6 @@ using RENVATEC.Aurora.DAL.DataModel;
 using RENVATEC.AuroraV5.Messages;
 using RENVATEC.AuroraV5.MyUserControl;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
-using RENVATEC.AuroraV5.Pub_Class;
 using RENVATEC.AuroraV5.View;
 
 using RENVATEC.HDControl.Controls;

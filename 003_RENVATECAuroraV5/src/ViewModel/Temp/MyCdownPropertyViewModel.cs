@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using RENVATEC.Aurora.Core;
-using RENVATEC.Aurora.Core.DataObjects.TempleteDataContract;
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.Common;
 using RENVATEC.AuroraV5.Messages;

@@ -18,7 +18,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using RENVATEC.AuroraV5.Messages;
-using RENVATEC.AuroraV5.DLG.Temp;
 using System.Windows.Threading;
 using MessageBox = RENVATEC.HDControl.Controls.MessageBox;
 

@@ -4,7 +4,6 @@ using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.Common;
 using RENVATEC.AuroraV5.MyUserControl.Temp;
-using RENVATEC.AuroraV5.View.Enumber;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1227,7 +1226,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                     // Meter count: 2 when CH1_2 is on. In the second source group, 4 when CH3_4 is
                     // on. Each meter takes 5 px, so the left offset is 10 or 20.
                     int audioOnff = 0;
-                    if (source.SourceGroupa < 16)//组1
+                    if ((int)source.SourceGroupa < 16)//组1
                     {
                         if (source.Audiochannel.CH1_2)
                         {
@@ -1317,7 +1316,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             if (myWindow.CurWinInfo.AudioSwitch == 1)
             {
                 // Sources below group 16 have only channels 1 and 2, so tables 3 and 4 stay empty.
-                if (source.SourceGroupa < 16)//组1
+                if ((int)source.SourceGroupa < 16)//组1
                 {
                     if (source.Audiochannel.CH1_2)
                     {
@@ -1459,7 +1458,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                         }
                     }
                     int audioOnff = 0;
-                    if (source.SourceGroupa < 16)//组1
+                    if ((int)source.SourceGroupa < 16)//组1
                     {
                         if (source.Audiochannel.CH1_2)
                         {

@@ -10,7 +10,6 @@ using System.Collections.ObjectModel;
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.Messages;
 using System.Windows.Controls;
-using RENVATEC.Aurora.Common.Language;
 using RENVATEC.HDControl.Controls;
 using CommonServiceLocator;
 using MessageBox = RENVATEC.HDControl.Controls.MessageBox;

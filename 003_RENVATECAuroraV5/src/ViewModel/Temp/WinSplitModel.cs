@@ -1,11 +1,9 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using RENVATEC.Aurora.Common.Language;
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.Common;
 using RENVATEC.AuroraV5.Messages;
 using RENVATEC.AuroraV5.MyUserControl;
-using RENVATEC.AuroraV5.MyUserControl.Template;
 using RENVATEC.AuroraV5.MyUserControl.Temp;
 using RENVATEC.HDControl.Controls;
 using System;
@@ -16,7 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using RENVATEC.Aurora.Core;
 using GalaSoft.MvvmLight.Messaging;
-using RENVATEC.AuroraV5.MyUserControl.SignalSource;
 using MessageBox = RENVATEC.HDControl.Controls.MessageBox;
 
 namespace RENVATEC.AuroraV5.ViewModel.Temp

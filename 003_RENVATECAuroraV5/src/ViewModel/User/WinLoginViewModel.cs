@@ -12,7 +12,6 @@ using RENVATEC.AuroraV5.Messages;
 using GalaSoft.MvvmLight.Messaging;
 using ComboBox = System.Windows.Controls.ComboBox;
 using RENVATEC.Aurora.DAL;
-using RENVATEC.AuroraV5.LanWin;
 using RENVATEC.HDControl.Tools;
 using RENVATEC.HDControl.Controls;
 using MessageBox = RENVATEC.HDControl.Controls.MessageBox;
