@@ -1,4 +1,6 @@
-using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 
 namespace RENVATEC.AuroraV5.Common
 {
@@ -8,15 +10,29 @@ namespace RENVATEC.AuroraV5.Common
     public static class ComUtil
     {
         /// <summary>
-        /// 截取屏幕区域（模板预览图）
+        /// 截取屏幕区域（模板预览图），返回 JPEG 数据
         /// </summary>
-        /// <param name="sourcePoint">屏幕上的左上角</param>
-        /// <param name="destinationPoint">目标图片中的左上角</param>
+        /// <param name="sourcePoint">屏幕上区域的左上角</param>
+        /// <param name="destinationPoint">图片中绘制的左上角</param>
         /// <param name="selectionRectangle">区域（使用其大小）</param>
-        /// <returns>图片数据</returns>
-        public static byte[] CaptureImage(System.Drawing.Point sourcePoint, System.Drawing.Point destinationPoint, System.Drawing.Rectangle selectionRectangle)
+        /// <returns>JPEG 图片数据；区域为空时返回 null</returns>
+        public static byte[] CaptureImage(Point sourcePoint, Point destinationPoint, Rectangle selectionRectangle)
         {
-            throw new NotImplementedException("TODO: fill");
+            if (selectionRectangle.Width <= 0 || selectionRectangle.Height <= 0)
+                return null;
+
+            using (Bitmap bitmap = new Bitmap(selectionRectangle.Width, selectionRectangle.Height))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    g.CopyFromScreen(sourcePoint, destinationPoint, selectionRectangle.Size);
+                }
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    bitmap.Save(ms, ImageFormat.Jpeg);
+                    return ms.ToArray();
+                }
+            }
         }
     }
 }

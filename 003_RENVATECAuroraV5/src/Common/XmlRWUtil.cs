@@ -1,6 +1,10 @@
+using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 
 namespace RENVATEC.AuroraV5.Common
 {
@@ -9,6 +13,43 @@ namespace RENVATEC.AuroraV5.Common
     /// </summary>
     public static class XmlRWUtil
     {
+        /// <summary>
+        /// 辅助线设置文件（Config\CanvasLines.xml：root/Hlinage、root/Vlinage）
+        /// </summary>
+        private static string CanvasLinesFile
+        {
+            get { return Path.Combine(StaticFileConfig.SystemConfigPath, "CanvasLines.xml"); }
+        }
+
+        /// <summary>
+        /// 预设模板目录（Resources\presetTemp）
+        /// </summary>
+        private static string PresetTempPath
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "presetTemp"); }
+        }
+
+        /// <summary>
+        /// 辅助线数量的默认值（1 = 不分割，无辅助线）；数量用作除数，不能小于 1
+        /// </summary>
+        private const int DefaultLinage = 1;
+
+        private static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".png", ".bmp" };
+
+        private static int ParseLinage(string value)
+        {
+            int n;
+            return int.TryParse(value, out n) && n >= 1 ? n : DefaultLinage;
+        }
+
+        /// <summary>
+        /// 设备语言字典文件名前缀：{ip}-2-
+        /// </summary>
+        private static string LanguageDicPrefix(string boxIp)
+        {
+            return boxIp + "-2-";
+        }
+
         #region 辅助线设置
 
         /// <summary>
@@ -16,7 +57,22 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public static (int, int) ReadXml()
         {
-            throw new NotImplementedException("TODO: fill");
+            int hlinage = DefaultLinage;
+            int vlinage = DefaultLinage;
+            try
+            {
+                if (File.Exists(CanvasLinesFile))
+                {
+                    XElement root = XElement.Load(CanvasLinesFile);
+                    hlinage = ParseLinage((string)root.Element("Hlinage"));
+                    vlinage = ParseLinage((string)root.Element("Vlinage"));
+                }
+            }
+            catch (Exception ex)
+            {
+                MyLog.Logger_Error(ex, LogType.PCClient);
+            }
+            return (hlinage, vlinage);
         }
 
         /// <summary>
@@ -24,7 +80,17 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public static void WriteXml(string hlinage, string vlinage)
         {
-            throw new NotImplementedException("TODO: fill");
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(CanvasLinesFile));
+                new XElement("root",
+                    new XElement("Hlinage", ParseLinage(hlinage)),
+                    new XElement("Vlinage", ParseLinage(vlinage))).Save(CanvasLinesFile);
+            }
+            catch (Exception ex)
+            {
+                MyLog.Logger_Error(ex, LogType.PCClient);
+            }
         }
 
         #endregion
@@ -136,7 +202,17 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public static List<string> GetFilesImaged(string path)
         {
-            throw new NotImplementedException("TODO: fill");
+            var files = new List<string>();
+            if (string.IsNullOrEmpty(path) || !Directory.Exists(path))
+                return files;
+            foreach (string file in Directory.GetFiles(path))
+            {
+                string ext = Path.GetExtension(file).ToLowerInvariant();
+                if (ImageExtensions.Contains(ext))
+                    files.Add(Path.GetFileName(file));
+            }
+            files.Sort(StringComparer.OrdinalIgnoreCase);
+            return files;
         }
 
         /// <summary>
@@ -144,7 +220,9 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public static byte[] GetImageToBytes(string fileName)
         {
-            throw new NotImplementedException("TODO: fill");
+            if (string.IsNullOrEmpty(fileName) || !File.Exists(fileName))
+                return null;
+            return File.ReadAllBytes(fileName);
         }
 
         /// <summary>
@@ -152,7 +230,10 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public static void SaveBytesToImage(string fileName, byte[] imgBytes)
         {
-            throw new NotImplementedException("TODO: fill");
+            if (string.IsNullOrEmpty(fileName) || imgBytes == null)
+                return;
+            Directory.CreateDirectory(PresetTempPath);
+            File.WriteAllBytes(Path.Combine(PresetTempPath, fileName), imgBytes);
         }
 
         /// <summary>
@@ -160,7 +241,8 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public static void DelectFile(string path)
         {
-            throw new NotImplementedException("TODO: fill");
+            if (!string.IsNullOrEmpty(path) && File.Exists(path))
+                File.Delete(path);
         }
 
         #endregion
@@ -180,7 +262,12 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public static void SaveLanguageDic(byte[] datas, string dicName, string boxIp)
         {
-            throw new NotImplementedException("TODO: fill");
+            if (datas == null || string.IsNullOrEmpty(dicName) || string.IsNullOrEmpty(boxIp))
+                return;
+            // 每台设备只保留一个自定义语言字典
+            DelectLanguageDic(boxIp);
+            Directory.CreateDirectory(StaticFileConfig.SystemCulturePath);
+            File.WriteAllBytes(Path.Combine(StaticFileConfig.SystemCulturePath, LanguageDicPrefix(boxIp) + dicName), datas);
         }
 
         /// <summary>
@@ -188,7 +275,19 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public static void DelectLanguageDic(string boxIp)
         {
-            throw new NotImplementedException("TODO: fill");
+            if (string.IsNullOrEmpty(boxIp) || !Directory.Exists(StaticFileConfig.SystemCulturePath))
+                return;
+            foreach (string file in Directory.GetFiles(StaticFileConfig.SystemCulturePath, LanguageDicPrefix(boxIp) + "*"))
+            {
+                try
+                {
+                    File.Delete(file);
+                }
+                catch (Exception ex)
+                {
+                    MyLog.Logger_Error(ex, LogType.PCClient);
+                }
+            }
         }
 
         #endregion
