@@ -52,18 +52,18 @@ namespace RENVATEC.Aurora.Core.Entity
     }
 
     /// <summary>
-    /// 设备连接状态
+    /// 设备连接状态：0 离线，1 在线，2 连接失败（等待重连）；其余名称是同一值的别名
     /// </summary>
     public enum BoxState : byte
     {
         Offline = 0,
-        Connecting = 1,
-        Connected = 2,
-        Verify = 3,
-        ONLINE = 4,
-        Windows = 5,
-        Touch = 6,
-        SoftWindows = 7,
+        Connected = 1,
+        Connecting = 2,
+        ONLINE = Connected,
+        Verify = Connected,
+        Windows = Connected,
+        Touch = Offline,
+        SoftWindows = Connecting,
     }
 
     /// <summary>

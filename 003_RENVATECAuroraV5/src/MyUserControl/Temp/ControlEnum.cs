@@ -31,16 +31,6 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         s250 = 9,
         [System.ComponentModel.Description("300%")]
         s300 = 10,
-        /// <summary>
-        /// 自定义（= sdefault，调用方使用的名称）
-        /// </summary>
-        [System.ComponentModel.Description("自定义")]
-        UserCustom = sdefault,
-        /// <summary>
-        /// 最佳（= optimum，调用方使用的名称）
-        /// </summary>
-        [System.ComponentModel.Description("最佳")]
-        OptimumSize = optimum,
     }
     public enum WallModeEnum
     {

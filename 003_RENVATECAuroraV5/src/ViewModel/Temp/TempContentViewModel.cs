@@ -63,8 +63,8 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                 XmlHelper.XmlSerialize(LCDFUNCS, lcdfuncPath);
             }
             Scales = EnumHelper.EnumToList<scale>();
-            var CustomScale = Scales.FirstOrDefault(s => s.EnumValue == (int)scale.UserCustom);
-            var OptimumSize = Scales.FirstOrDefault(s => s.EnumValue == (int)scale.OptimumSize);
+            var CustomScale = Scales.FirstOrDefault(s => s.EnumValue == (int)scale.sdefault);
+            var OptimumSize = Scales.FirstOrDefault(s => s.EnumValue == (int)scale.optimum);
             // For zh-CN the enum's own descriptions are kept. Every other culture takes the two
             // scale labels from the application resources.
             switch (Properties.Resources.Culture.Name)
