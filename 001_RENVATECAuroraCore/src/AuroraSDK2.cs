@@ -2287,7 +2287,8 @@ namespace RENVATEC.Aurora.Core
             {
                 // The staging folder is shared by every call, so concurrent calls would overwrite
                 // each other's XML before it is zipped.
-                string basePath = StaticFileConfig.SystemCacheTempPath + @"MoreWindow\";
+                // Path.Combine and the platform separator, so that on Linux the XML lands inside the zipped folder.
+                string basePath = Path.Combine(StaticFileConfig.SystemCacheTempPath, "MoreWindow") + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(basePath))
                 {
                     Directory.CreateDirectory(basePath);
