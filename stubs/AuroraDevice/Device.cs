@@ -57,6 +57,7 @@ namespace AuroraDevice
             Group3 = new Group3Handler(() => Version, (cid, payload) => Push(3, cid, payload));
             Group2 = new Group2Handler(this);
             Group1 = new Group1Handler(this);
+            Group3.SourceName = id => Group2.Sources.TryGetValue((byte)id, out Group2Handler.Source s) ? s.Name : null;
         }
 
         public DeviceOptions Options { get; }

@@ -3,8 +3,9 @@
 // config export/import and factory reset.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
+using E = RENVATEC.Aurora.Core.Entity;
 
 namespace AuroraDevice
 {
@@ -224,24 +225,21 @@ namespace AuroraDevice
 
         /// <summary>
         /// 0x50: Start [0][is_sys][is_isset][is_layout] -> [count u16]; Continue [1][no u16] ->
-        /// [no u16][len u16][data]; End [2]. The blob holds a [part][len u32 LE][bytes] section for
-        /// each part chosen (non-zero flag): 1 system (group 1), 2 input sources, 3 layout (group 3).
+        /// [no u16][len u16][data]; End [2]. The blob is a DeviceBackup XML document holding each
+        /// part chosen (non-zero flag): System (group 1), InputSources (group 2), Layout (group 3).
         /// </summary>
         private Reply Export(byte[] p)
         {
             switch (p[0])
             {
                 case 0:
-                    var ms = new MemoryStream();
-                    var w = new BinaryWriter(ms);
-                    Func<byte[]>[] parts = { ExportSystem, dev.Group2.Export, dev.Group3.ExportLayout };
-                    for (int i = 0; i < 3; i++)
+                    var backup = new DeviceBackup
                     {
-                        if (p[1 + i] == 0) continue;
-                        byte[] data = parts[i]();
-                        w.Write((byte)(i + 1)); w.Write(data.Length); w.Write(data);
-                    }
-                    exportBlob = ms.ToArray();
+                        System = p[1] != 0 ? ExportSystem() : null,
+                        InputSources = p[2] != 0 ? dev.Group2.Export() : null,
+                        Layout = p[3] != 0 ? dev.Group3.ExportLayout() : null,
+                    };
+                    exportBlob = Xml.Write(backup);
                     return Reply.Ok(Wire.U16(Wire.Packets(exportBlob)));
                 case 1:
                     byte[] part = Wire.Packet(exportBlob, Wire.U16(p, 1));
@@ -251,7 +249,7 @@ namespace AuroraDevice
             }
         }
 
-        /// <summary>0x51: Start [0][count u16]; Continue [1][no u16][len u16][data] -> [1][no u16]; End [2] restores the parts the blob holds.</summary>
+        /// <summary>0x51: Start [0][count u16]; Continue [1][no u16][len u16][data] -> [1][no u16]; End [2] restores the parts the DeviceBackup holds.</summary>
         private Reply Import(byte[] p)
         {
             switch (p[0])
@@ -263,54 +261,77 @@ namespace AuroraDevice
                     return Reply.Ok(1, p[1], p[2]);
                 case 2:
                     if (importBlob == null) return Reply.Fail(Reply.BadRequest);
-                    var r = new BinaryReader(new MemoryStream(importBlob.ToArray()));
-                    importBlob = null;
-                    try
-                    {
-                        var sections = new List<KeyValuePair<byte, byte[]>>();
-                        while (r.BaseStream.Position < r.BaseStream.Length)
-                        {
-                            byte part = r.ReadByte();
-                            byte[] data = r.ReadBytes(r.ReadInt32());
-                            if (part < 1 || part > 3) return Reply.Fail(Reply.BadRequest);
-                            sections.Add(new KeyValuePair<byte, byte[]>(part, data));
-                        }
-                        foreach (var s in sections)
-                        {
-                            if (s.Key == 1) ImportSystem(s.Value);
-                            else if (s.Key == 2) dev.Group2.Import(s.Value);
-                            else dev.Group3.ImportLayout(s.Value);
-                        }
-                    }
-                    catch (EndOfStreamException) { return Reply.Fail(Reply.BadRequest); }
+                    DeviceBackup b;
+                    try { b = Xml.Read<DeviceBackup>(importBlob.ToArray()); }
+                    catch (InvalidOperationException) { return Reply.Fail(Reply.BadRequest); }
+                    finally { importBlob = null; }
+                    if (b.System != null) ImportSystem(b.System);
+                    if (b.InputSources != null) dev.Group2.Import(b.InputSources);
+                    if (b.Layout != null) dev.Group3.ImportLayout(b.Layout);
                     return Reply.Ok();
                 default: return Reply.Fail(Reply.BadRequest);
             }
         }
 
-        private byte[] ExportSystem()
+        /// <summary>The system part: box info, language, date format, alarm rate, WCG, canvas 0, audio out, TSL.</summary>
+        private E.SystemConfig ExportSystem()
         {
-            var ms = new MemoryStream();
-            var w = new BinaryWriter(ms);
-            w.Write(Name); w.Write(Ip); w.Write(Mask); w.Write(Gateway);
-            w.Write(new[] { Language, DateFormat, AlarmRate }); w.Write(Wcg); w.Write(Audio); w.Write(Tsl);
-            w.Write(Canvases.Count);
-            foreach (var c in Canvases) { w.Write(c.Value.Length); w.Write(c.Value); }
-            return ms.ToArray();
+            var o = dev.Options;
+            return new E.SystemConfig
+            {
+                box = new E.BoxInfo
+                {
+                    BoxType = E.BoxType.AURORA16001U, BoxName = Name, ProtocalVersion = dev.ProtocolVersion, BoxIP = Ip, BoxMask = Mask, BoxGateway = Gateway,
+                    FirmwareVersion = o.Firmware, FPGAVersion = o.Fpga, KernelVersion = o.Kernel, QtVersion = o.Qt,
+                },
+                languageType = (E.LanguageType)Language,
+                dateFormat = (E.DateFormat)DateFormat,
+                AlarmGlitter = AlarmRate,
+                wcg = new E.WCG { hd_wcgType = (E.WCGType)Wcg[0], uhd_wcgType = (E.WCGType)Wcg[1] },
+                canvasInfo = Canvases.TryGetValue(0, out byte[] c) ? CanvasInfo(c) : null,
+                audioOutSetting = new E.AudioOutSetting
+                {
+                    volume = Audio[1], sourceGroup = (E.SourceGroup)(Audio[0] >> 1),
+                    audioChannel = new E.AudioChannel { CH1_2 = (Audio[0] & 1) == 0, CH3_4 = (Audio[0] & 1) == 1 },
+                },
+                tsl = new E.TSL { TSLProtocol = (E.TSLProtocolVesion)Tsl[0], comBaudRate = (E.ComBaudRate)Tsl[1], comParity = (E.ComParity)Tsl[2], Port = Wire.U16(Tsl, 3) },
+            };
         }
 
-        private void ImportSystem(byte[] data)
+        /// <summary>Restores the system part, all but the network settings (so the link stays up).</summary>
+        private void ImportSystem(E.SystemConfig s)
         {
-            var r = new BinaryReader(new MemoryStream(data));
-            Name = r.ReadString(); Ip = r.ReadString(); Mask = r.ReadString(); Gateway = r.ReadString();
-            Language = r.ReadByte(); DateFormat = r.ReadByte(); AlarmRate = r.ReadByte();
-            Wcg = r.ReadBytes(2); Audio = r.ReadBytes(2); Tsl = r.ReadBytes(5);
-            Canvases.Clear();
-            for (int n = r.ReadInt32(); n > 0; n--)
+            if (s.box?.BoxName != null) Name = s.box.BoxName;
+            byte lang = (byte)s.languageType;
+            if (lang <= 1 || Dictionaries.ContainsKey(lang)) Language = lang;
+            DateFormat = (byte)s.dateFormat;
+            AlarmRate = s.AlarmGlitter;
+            if (s.wcg != null) Wcg = new[] { (byte)s.wcg.hd_wcgType, (byte)s.wcg.uhd_wcgType };
+            if (s.canvasInfo != null)
             {
-                byte[] c = r.ReadBytes(r.ReadInt32());
-                Canvases[c[0]] = c;
+                E.CanvasInfo ci = s.canvasInfo;
+                Canvases[ci.CanvasID] = Wire.Cat(new[] { ci.CanvasID }, Wire.U16(ci.CanvasWidth), Wire.U16(ci.CanvasHeight),
+                                                 new[] { (byte)ci.ScreenInfos.Count, ci.ScreenRow, ci.ScreenClounm, (byte)3 },
+                                                 ci.ScreenInfos.SelectMany(x => new[] { x.ScreenID, (byte)x.OutputMode, (byte)(x.OutputResolution?.ID ?? 0) }).ToArray());
             }
+            E.AudioOutSetting a = s.audioOutSetting;
+            if (a != null) Audio = new[] { (byte)(((byte)a.sourceGroup << 1) + (a.audioChannel?.CH1_2 == false ? 1 : 0)), a.volume };
+            if (s.tsl != null) Tsl = Wire.Cat(new[] { (byte)s.tsl.TSLProtocol, (byte)s.tsl.comBaudRate, (byte)s.tsl.comParity }, Wire.U16(s.tsl.Port));
+        }
+
+        /// <summary>A 1/0x12 reply as the SDK reads it.</summary>
+        private static E.CanvasInfo CanvasInfo(byte[] c)
+        {
+            var ci = new E.CanvasInfo { CanvasID = c[0], CanvasWidth = Wire.U16(c, 1), CanvasHeight = Wire.U16(c, 3), ScreenCount = c[5], ScreenRow = c[6], ScreenClounm = c[7] };
+            for (int i = 9; i + 2 < c.Length; i += 3)
+            {
+                ci.ScreenInfos.Add(new E.ScreenInfo
+                {
+                    CanvasID = c[0], ScreenID = c[i], OutputMode = (E.OutputMode)c[i + 1],
+                    OutputResolution = E.Resolution.Defines.FirstOrDefault(r => r.ID == c[i + 2]) ?? new E.Resolution { ID = c[i + 2] },
+                });
+            }
+            return ci;
         }
 
         private sealed class Upload
@@ -328,5 +349,21 @@ namespace AuroraDevice
     {
         public string Name { get; set; }
         public byte[] Data { get; set; }
+    }
+
+    /// <summary>
+    /// The 1/0x50 export blob and 1/0x51 import blob (written raw to a .bac file by the program,
+    /// which declares the same shape): XmlSerializer, no namespaces, UTF-8. A part not chosen is
+    /// null and therefore absent.
+    /// </summary>
+    [XmlRoot("DeviceBackup")]
+    public class DeviceBackup
+    {
+        /// <summary>is_sys: box (BoxName, BoxIP, BoxMask, BoxGateway, versions), languageType, dateFormat, AlarmGlitter, wcg, canvasInfo (canvas 0), audioOutSetting, tsl.</summary>
+        public E.SystemConfig System { get; set; }
+        /// <summary>is_isset: every input source.</summary>
+        public List<E.InputSource> InputSources { get; set; }
+        /// <summary>is_layout: every template (Canvas1 Id 0, one Template per template).</summary>
+        public E.Aurora1600_4K Layout { get; set; }
     }
 }

@@ -2,6 +2,7 @@
 // from the real device. Group 2: input sources, audio HPD and the first alarm state.
 using System.Collections.Generic;
 using System.Linq;
+using RENVATEC.Aurora.Core.Entity;
 
 namespace AuroraDevice
 {
@@ -63,21 +64,33 @@ namespace AuroraDevice
             }
         }
 
-        /// <summary>The input sources part of the config export: every record in the 1.2 layout.</summary>
-        internal byte[] Export() => Wire.Cat(Sources.Values.Select(x => Wire.Cat(x.Record(true), new[] { x.Alarm })).ToArray());
-
-        internal void Import(byte[] data)
+        /// <summary>The input sources part of the config export (DeviceBackup.InputSources): every source, as the SDK reads it.</summary>
+        internal List<InputSource> Export() => Sources.Values.Select(x => new InputSource
         {
-            var read = new List<Source>();
-            for (int i = 0; i < data.Length; i++)
-            {
-                Source s = Source.Parse(data.Skip(i).ToArray(), true, out int used);
-                i += used;
-                s.Alarm = data[i];
-                read.Add(s);
-            }
+            ISID = x.Id, ISName = x.Name, SourceGroupa = (SourceGroup)x.Group, uMDType = (UMDType)x.UmdType, UMDID = x.UmdId,
+            Audiochannel = new AudioChannel { CH1_2 = (x.Audio & 1) != 0, CH3_4 = (x.Audio & 2) != 0 },
+            ISAlarmSwitchState = new ISAlarmSwitchState { VideoMissAlarm = x.VideoMiss == 1, AudioMissAlarm = x.AudioMiss == 1, VideoBlackAlarm = x.VideoBlack == 1 },
+            ISAlarmState = new ISAlarmState { VideoMissAlarm = (x.Alarm & 1) != 0, AudioMissAlarm = (x.Alarm & 2) != 0, VideoBlackAlarm = (x.Alarm & 4) != 0 },
+            Blackthreshold = x.Black, SD169 = x.SD169, Blackthreshold2 = x.Black2,
+        }).ToList();
+
+        /// <summary>Replaces every source with those of the config import.</summary>
+        internal void Import(List<InputSource> sources)
+        {
             Sources.Clear();
-            foreach (Source s in read) Sources[s.Id] = s;
+            foreach (InputSource x in sources)
+            {
+                ISAlarmSwitchState on = x.ISAlarmSwitchState ?? new ISAlarmSwitchState();
+                ISAlarmState a = x.ISAlarmState ?? new ISAlarmState();
+                Sources[x.ISID] = new Source
+                {
+                    Id = x.ISID, Name = x.ISName ?? "", Group = (byte)x.SourceGroupa, UmdType = (byte)x.uMDType, UmdId = x.UMDID,
+                    Audio = (byte)((x.Audiochannel?.CH1_2 == true ? 1 : 0) | (x.Audiochannel?.CH3_4 == true ? 2 : 0)),
+                    VideoMiss = (byte)(on.VideoMissAlarm ? 1 : 0), AudioMiss = (byte)(on.AudioMissAlarm ? 1 : 0), VideoBlack = (byte)(on.VideoBlackAlarm ? 1 : 0),
+                    Alarm = (byte)((a.VideoMissAlarm ? 1 : 0) | (a.AudioMissAlarm ? 2 : 0) | (a.VideoBlackAlarm ? 4 : 0)),
+                    Black = x.Blackthreshold, SD169 = x.SD169, Black2 = x.Blackthreshold2,
+                };
+            }
         }
 
         /// <summary>One input source; the fields in wire order.</summary>
