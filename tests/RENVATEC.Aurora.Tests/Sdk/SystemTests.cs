@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Serialization;
+using AuroraDevice;
 using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
 using Xunit;
@@ -145,24 +147,31 @@ namespace RENVATEC.Aurora.Tests.Sdk
         }
 
         [Fact]
-        public void SystemConfig_IsExportedResetAndImported()
+        public void SystemConfig_IsExportedResetAndImportedIntoAnotherDevice()
         {
-            using (var box = new Box())
+            using (var a = new Box())
+            using (var b = new Box())
             {
-                var source = ((List<InputSource>)Ok(AuroraSDK.GetSourceInfo(box.Key)))[0];
+                var source = ((List<InputSource>)Ok(AuroraSDK.GetSourceInfo(a.Key)))[0];
                 source.ISName = "Camera 1";
-                Ok(AuroraSDK.SetSourceInfo(box.Key, source));
-                Ok(AuroraSDK.SetBoxName(box.Key, "Exported"));
-                Ok(AuroraSDK.SetAlarmRate(box.Key, 9));
-                byte[] config = ((List<byte>)Ok(AuroraSDK.ExportSystemConfigService(box.Key, 1, 1, 1))).ToArray();
-                Func<(string, byte, string)> read = () => (((BoxInfo)Ok(AuroraSDK.GetBoxInfo(box.Key))).BoxName, (byte)Ok(AuroraSDK.GetAlarmRate(box.Key)),
-                                                           ((List<InputSource>)Ok(AuroraSDK.GetSourceInfo(box.Key)))[0].ISName);
+                Ok(AuroraSDK.SetSourceInfo(a.Key, source));
+                Ok(AuroraSDK.SetBoxName(a.Key, "Exported"));
+                Ok(AuroraSDK.SetAlarmRate(a.Key, 9));
+                LayoutTests.SaveTemplete(a, 4, "Backup");
+                byte[] config = ((List<byte>)Ok(AuroraSDK.ExportSystemConfigService(a.Key, 1, 1, 1))).ToArray();
+                // The blob is the DeviceBackup XML the program writes to its .bac file.
+                var backup = (DeviceBackup)new XmlSerializer(typeof(DeviceBackup)).Deserialize(new MemoryStream(config));
+                Assert.Equal(("Exported", "Camera 1", "Backup"), (backup.System.box.BoxName, backup.InputSources[0].ISName, backup.Layout.Conf.Canvases[0].Templates[0].Name));
+                Func<Box, (string, byte, string, string)> read = x => (((BoxInfo)Ok(AuroraSDK.GetBoxInfo(x.Key))).BoxName, (byte)Ok(AuroraSDK.GetAlarmRate(x.Key)),
+                    ((List<InputSource>)Ok(AuroraSDK.GetSourceInfo(x.Key)))[0].ISName, string.Join(",", ((List<Templete>)Ok(AuroraSDK.GetTempletes(x.Key, 0))).Select(t => t.TempleteName)));
 
-                Ok(AuroraSDK.RestFactory(box.Key));
-                Assert.Equal(("Aurora-1600", (byte)5, "IN 1"), read());
+                Ok(AuroraSDK.RestFactory(a.Key));
+                Assert.Equal(("Aurora-1600", (byte)5, "IN 1", ""), read(a));
 
-                Ok(AuroraSDK.ImportSystemConfigService(box.Key, config));
-                Assert.Equal(("Exported", (byte)9, "Camera 1"), read());
+                Ok(AuroraSDK.ImportSystemConfigService(b.Key, config));
+                Assert.Equal(("Exported", (byte)9, "Camera 1", "Backup"), read(b));
+                // The network settings are not restored.
+                Assert.Equal(b.Ip, ((BoxInfo)Ok(AuroraSDK.GetBoxInfo(b.Key))).BoxIP);
             }
         }
 
