@@ -239,7 +239,9 @@ namespace AuroraDevice
                         InputSources = p[2] != 0 ? dev.Group2.Export() : null,
                         Layout = p[3] != 0 ? dev.Group3.ExportLayout() : null,
                     };
-                    exportBlob = Xml.Write(backup);
+                    // A setting outside its Core enum (e.g. a raw TSL byte) cannot be written.
+                    try { exportBlob = Xml.Write(backup); }
+                    catch (InvalidOperationException) { return Reply.Fail(Reply.BadRequest); }
                     return Reply.Ok(Wire.U16(Wire.Packets(exportBlob)));
                 case 1:
                     byte[] part = Wire.Packet(exportBlob, Wire.U16(p, 1));
