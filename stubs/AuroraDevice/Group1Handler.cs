@@ -268,7 +268,7 @@ namespace AuroraDevice
                     catch (InvalidOperationException) { return Reply.Fail(Reply.BadRequest); }
                     finally { importBlob = null; }
                     if (b.System != null) ImportSystem(b.System);
-                    if (b.InputSources != null) dev.Group2.Import(b.InputSources);
+                    if (b.InputSources != null && b.InputSources.Count > 0) dev.Group2.Import(b.InputSources); // XmlSerializer gives an absent list as empty
                     if (b.Layout != null) dev.Group3.ImportLayout(b.Layout);
                     return Reply.Ok();
                 default: return Reply.Fail(Reply.BadRequest);

@@ -48,6 +48,10 @@ namespace RENVATEC.Aurora.Core.Entity
     /// </summary>
     public enum BoxType : byte
     {
+        /// <summary>
+        /// 未知（手动添加、尚未连接的设备）
+        /// </summary>
+        Unknown = 0x00,
         AURORA16001U = 0x10,
     }
 
