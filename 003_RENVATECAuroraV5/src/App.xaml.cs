@@ -124,14 +124,11 @@ namespace RENVATEC.AuroraV5
         }
 
         /// <summary>
-        /// 内置语言：先找 SystemCulturePath\{culture}.xaml，再找程序集资源 Resources/Langs/{culture}.xaml。
+        /// 内置语言（英文、中文）：程序集资源 Resources/Langs/{culture}.xaml（src/Resources/Langs）。
+        /// 设备自定义语言是 SystemCulturePath 中的松散文件（见 LoadLangFile）。
         /// </summary>
         private ResourceDictionary LoadBuiltInLang(string culture)
         {
-            var dic = LoadLangFile(culture + ".xaml");
-            if (dic != null)
-                return dic;
-
             try
             {
                 return new ResourceDictionary

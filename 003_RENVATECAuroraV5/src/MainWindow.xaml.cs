@@ -13,6 +13,9 @@ namespace RENVATEC.AuroraV5
         /// <summary>页面标识：布局（模板）</summary>
         public const string PageTemp = "Temp";
 
+        /// <summary>页面标识：输入源</summary>
+        public const string PageInputConf = "InputConf";
+
         /// <summary>页面标识：系统设置</summary>
         public const string PageSystemConf = "SystemConf";
 
@@ -29,12 +32,14 @@ namespace RENVATEC.AuroraV5
         }
 
         /// <summary>
-        /// 切换主界面内容（NoUserContent 按钮的 Tag）
+        /// 切换主界面内容（NoUserContent 按钮的 Tag：Temp、InputConf、SystemConf）
         /// </summary>
         private void SwitchContent(string tag)
         {
+            bool input = string.Equals(tag, PageInputConf, StringComparison.OrdinalIgnoreCase);
             bool system = string.Equals(tag, PageSystemConf, StringComparison.OrdinalIgnoreCase);
-            tempContent.Visibility = system ? Visibility.Collapsed : Visibility.Visible;
+            tempContent.Visibility = input || system ? Visibility.Collapsed : Visibility.Visible;
+            inputContent.Visibility = input ? Visibility.Visible : Visibility.Collapsed;
             systemContent.Visibility = system ? Visibility.Visible : Visibility.Collapsed;
         }
 
