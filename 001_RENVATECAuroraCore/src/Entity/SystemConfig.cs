@@ -31,10 +31,12 @@ namespace RENVATEC.Aurora.Core.Entity
         /// 告警闪烁频率
         /// </summary>
         public byte AlarmGlitter { get; set; }
-        public WCG wcg { get; set; }
+        // wcg, audioOutSetting and tsl have defaults: an offline device's settings (V5
+        // InitOfflineBoxData) set only the language, alarm rate, box, time and canvas.
+        public WCG wcg { get; set; } = new WCG();
         public CanvasInfo canvasInfo { get; set; }
-        public AudioOutSetting audioOutSetting { get; set; }
-        public TSL tsl { get; set; }
+        public AudioOutSetting audioOutSetting { get; set; } = new AudioOutSetting();
+        public TSL tsl { get; set; } = new TSL();
         public bool Audio_HPD { get; set; }
     }
 

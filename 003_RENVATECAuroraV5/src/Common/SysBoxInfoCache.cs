@@ -16,7 +16,7 @@ namespace RENVATEC.AuroraV5.Common
         /// <summary>
         /// 设备信号源池信息
         /// </summary>
-        public List<Aurora.Core.Entity.InputSource> ISources;
+        public List<Aurora.Core.Entity.InputSource> ISources = new List<Aurora.Core.Entity.InputSource>();
 
         #endregion
 
@@ -24,7 +24,7 @@ namespace RENVATEC.AuroraV5.Common
         /// <summary>
         /// 模板池信息
         /// </summary>
-        public List<Aurora.Core.Entity.Templete> Templetes;
+        public List<Aurora.Core.Entity.Templete> Templetes = new List<Aurora.Core.Entity.Templete>();
         /// <summary>
         /// 当前模板
         /// </summary>
@@ -65,7 +65,7 @@ namespace RENVATEC.AuroraV5.Common
         /// <summary>
         /// System settings of the connected box.
         /// </summary>
-        public Aurora.Core.Entity.SystemConfig SysConfig;
+        public Aurora.Core.Entity.SystemConfig SysConfig = new Aurora.Core.Entity.SystemConfig();
         #endregion
 
         #region 在线元素集合
@@ -73,19 +73,19 @@ namespace RENVATEC.AuroraV5.Common
         /// <summary>
         /// 离线情况下 视窗集合
         /// </summary>
-        public List<Aurora.Core.Entity.ISWindow> Off_AllIsWins { get; set; }
+        public List<Aurora.Core.Entity.ISWindow> Off_AllIsWins { get; set; } = new List<Aurora.Core.Entity.ISWindow>();
         /// <summary>
         /// 离线状态下模拟钟信息
         /// </summary>
-        public List<Aurora.Core.Entity.AnaLogClock> off_AllAnalogClocks { get; set; }
+        public List<Aurora.Core.Entity.AnaLogClock> off_AllAnalogClocks { get; set; } = new List<Aurora.Core.Entity.AnaLogClock>();
         /// <summary>
         /// 离线状态下 数字钟信息
         /// </summary>
-        public List<Aurora.Core.Entity.DigtalClock> off_AllDigtalClocks { get; set; }
+        public List<Aurora.Core.Entity.DigtalClock> off_AllDigtalClocks { get; set; } = new List<Aurora.Core.Entity.DigtalClock>();
         /// <summary>
         /// 离线状态下 倒计时信息
         /// </summary>
-        public List<Aurora.Core.Entity.CountdownClock> off_CoundDownCKocks { get; set; }
+        public List<Aurora.Core.Entity.CountdownClock> off_CoundDownCKocks { get; set; } = new List<Aurora.Core.Entity.CountdownClock>();
         #endregion;
 
         /// <summary>

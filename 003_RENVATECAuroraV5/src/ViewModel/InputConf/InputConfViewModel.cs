@@ -137,7 +137,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
                         return;
 
                     //修改中属性赋值
-                    inSource.SourceGroupa = (SourceGroup)cboxSGroup.SelectedValue;
+                    inSource.SourceGroupa = (SourceGroup)(int)cboxSGroup.SelectedValue;
                     //修改后方法
 
                     if (box.boxInfo.BoxState == CMD.CONENCTED)

@@ -8,6 +8,7 @@ using RENVATEC.AuroraV5.MyUserControl.CustomControl;
 using RENVATEC.HDControl.Controls;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
@@ -23,7 +24,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
         // 音频输出通道
         #region 属性
         // 音频源组
-        public List<EnumberEntity> SourceGroups { get; set; } = new List<EnumberEntity>();
+        public ObservableCollection<EnumberEntity> SourceGroups { get; set; } = new ObservableCollection<EnumberEntity>();
         #endregion
         public RelayCommand<ComboBox> SourceGroupsChangedCommand { get; set; }
         public RelayCommand<ComboBox> BtnLeftCommand { get; set; }

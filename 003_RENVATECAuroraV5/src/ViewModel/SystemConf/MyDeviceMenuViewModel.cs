@@ -94,6 +94,29 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             Messenger.Default.Register<bool>(this, MessageToken.SyncAddBoxInfo, SyncAddBoxInfo);
             Messenger.Default.Register<BoxInfo>(this, MessageToken.SyncDeleteBoxInfo, SyncDeleteBoxInfo);
             Messenger.Default.Register<bool>(this, MessageToken.IsLoadComplete, IsLoadComplete);
+            // DeviceNavigationControl 的设备按钮与状态按钮
+            Messenger.Default.Register<string>(this, MessageToken.SyncSwithchDevice, SyncSwithchDevice);
+            Messenger.Default.Register<bool>(this, MessageToken.ConClick, ConClick);
+        }
+
+        /// <summary>
+        /// DeviceNavigationControl 选择了设备（IP）：与设备栏的单选按钮相同的切换。
+        /// </summary>
+        void SyncSwithchDevice(string BoxIp)
+        {
+            var box = BoxInfoList.FirstOrDefault(s => s.BoxIP == BoxIp);
+            if (box != null)
+            {
+                SwitchDevice(box);
+            }
+        }
+
+        /// <summary>
+        /// DeviceNavigationControl 的状态按钮：连接/断开当前设备。
+        /// </summary>
+        void ConClick(bool state)
+        {
+            BtnConnectCommandExcute();
         }
 
         private void BtnLanguageConf()
@@ -183,6 +206,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         var boxs = BoxInfoList.OrderBy(s => s.BoxOrderIndex).ToList();
                          boxs[0].IsSelected = true;
                         PublicSet.cur_device = boxs[0];
+                        CurDevState = PublicSet.cur_device.BoxState;
+                        Messenger.Default.Send(PublicSet.cur_device.BoxIP, MessageToken.SyncSwithchMenu);
                     }
                 }
                 else
@@ -274,6 +299,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     if (PublicSet.cur_device.BoxIP.Equals(ip))
                     {
                         CurDevState = PublicSet.cur_device.BoxState;
+                        Messenger.Default.Send(PublicSet.cur_device, MessageToken.SyncChangeBoxState);
                     }
                 }
                 else if (sign)
@@ -307,6 +333,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                                     if (PublicSet.cur_device.BoxIP.Equals(ip))
                                     {
                                         CurDevState = PublicSet.cur_device.BoxState;
+                                        Messenger.Default.Send(PublicSet.cur_device, MessageToken.SyncChangeBoxState);
                                     }
                                     tempcontent_vm.Refresh(true);
                                 });
@@ -677,6 +704,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                                 // CurDevState tracks the selected unit, not the reconnected one,
                                 // so it is read from cur_device.
                                 CurDevState = PublicSet.cur_device.BoxState;
+                                Messenger.Default.Send(PublicSet.cur_device, MessageToken.SyncChangeBoxState);
                                 XmlHelper.XmlSerialize(BoxInfoList, StaticFileConfig.SystemConfigPath + "DeviceInfos.xml");
                                 InitOnlineDeviceData(box);
                                 msg_svm.TxtMsg = "";
@@ -797,6 +825,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     });
                     XmlHelper.XmlSerialize(BoxInfoList, StaticFileConfig.SystemConfigPath + "DeviceInfos.xml");
                     loading.Close();
+                    Messenger.Default.Send(PublicSet.cur_device, MessageToken.SyncChangeBoxState);
                 });
             });
             // Blocks the UI with the loading window until the task closes it after the refresh.
@@ -806,6 +835,16 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
         private void RbSwitchCommandExcute(RadioButton rb)
         {
             if (rb.DataContext is BoxInfo box)
+            {
+                SwitchDevice(box);
+            }
+        }
+
+        /// <summary>
+        /// 切换当前设备。结束时（包括用户拒绝切换）发送 SyncSwithchMenu（当前设备 IP），使 DeviceNavigationControl 显示实际的当前设备。
+        /// </summary>
+        void SwitchDevice(BoxInfo box)
+        {
             {
                 if (PublicSet.cur_device != null)
                 {
@@ -821,6 +860,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         // put back.
                         PublicSet.cur_device.IsSelected = true;
                         box.IsSelected = false;
+                        Messenger.Default.Send(PublicSet.cur_device.BoxIP, MessageToken.SyncSwithchMenu);
                         return;
                     }
                 }
@@ -870,6 +910,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     });
                 });
                 win.ShowDialog();
+                Messenger.Default.Send(box.BoxIP, MessageToken.SyncSwithchMenu);
             }
         }
 
@@ -1096,9 +1137,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             }
             else
             {
-                // This branch logs msg3, the language type reply, not the language count reply.
-                MyLog.Logger_Error(msg3.ErrorMsg, LogType.Tcp);
-                MessageBox.Error(msg3.ErrorMsg);
+                MyLog.Logger_Error(msgLanCount.ErrorMsg, LogType.Tcp);
+                MessageBox.Error(msgLanCount.ErrorMsg);
             }
             var msg4 = AuroraSDK.GetSystemDataFormat(box.ConKey);
 			//获取系统日期

@@ -1304,10 +1304,10 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             #region hd_wcg设置
             if (SetType == "HDWCGSET")
             {
-                // The gamut is sent as a byte, where TYPE_1 is 1 and anything else is 0. The other
-                // output's gamut is sent as 0.
-                byte hd = hd_wcg == WCGType.TYPE_1 ? (byte)1 : (byte)0;
-                byte uhd = 0;
+                // The gamut is sent as the byte value of WCGType (the SDK reads it back by the same
+                // cast). The other output keeps its stored gamut.
+                byte hd = (byte)hd_wcg;
+                byte uhd = (byte)SysConfig.wcg.uhd_wcgType;
                 if (SysConfig.box.BoxState == (int)BoxState.ONLINE) //在线进行设置
                 {
                     ReMsgInfo remi = AuroraSDK.SetWCGInfo(SysConfig.box.ConKey, hd, uhd);
@@ -1318,8 +1318,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         return;
                     }
                 }
-                // The stored value is cast back from the same byte, so it can only be TYPE_1 or
-                // the value 0.
                 SysConfig.wcg.hd_wcgType = (WCGType)hd;
                 MessageBox.Success(Application.Current.Resources["MsgSysWCGSuccess"].ToString());
                 return;
@@ -1330,8 +1328,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             #region uhd_wcg设置
             if (SetType == "UHDWCGSET")
             {
-                byte hd = 0;
-                byte uhd = uhd_wcg == WCGType.TYPE_1 ? (byte)1 : (byte)0;
+                byte hd = (byte)SysConfig.wcg.hd_wcgType;
+                byte uhd = (byte)uhd_wcg;
                 if (SysConfig.box.BoxState == (int)BoxState.ONLINE) //在线进行设置
                 {
                     ReMsgInfo remi = AuroraSDK.SetWCGInfo(SysConfig.box.ConKey, hd, uhd);
@@ -1659,7 +1657,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                 // Each template uses its own saved height instead of the canvas height.
                 rate = (double)templete.SaveValidVActivePixels / (double)UpdateCanvasHeight;
                 templete.SaveValidHActivePixels = sysBoxInfo.SysConfig.canvasInfo.CanvasWidth;
-                templete.SaveValidHActivePixels = sysBoxInfo.SysConfig.canvasInfo.CanvasHeight;
+                templete.SaveValidVActivePixels = sysBoxInfo.SysConfig.canvasInfo.CanvasHeight;
                 #region 窗口
                 for (int j = 0; j < sysBoxInfo.Off_AllIsWins.Count; j++)
                 {
