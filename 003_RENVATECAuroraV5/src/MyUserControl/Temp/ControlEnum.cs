@@ -131,10 +131,6 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         /// = CursorArrow（调用方使用的名称）
         /// </summary>
         Default = CursorArrow,
-        /// <summary>
-        /// = ISWindow（调用方使用的名称）
-        /// </summary>
-        Window = ISWindow,
 
     }
 }

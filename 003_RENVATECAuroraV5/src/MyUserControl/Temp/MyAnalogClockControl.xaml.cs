@@ -478,10 +478,10 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
             foreach (Line item in self)
             {
 
-                if (line.Tag is LINE && item.Tag is LINE)
+                if (line.Tag is Line && item.Tag is Line)
                 {
-                    LINE src = (LINE)item.Tag;
-                    LINE star = (LINE)line.Tag;
+                    LINE src = new LINE(new Point(((Line)item.Tag).X1, ((Line)item.Tag).Y1), new Point(((Line)item.Tag).X2, ((Line)item.Tag).Y2));
+                    LINE star = new LINE(new Point(((Line)line.Tag).X1, ((Line)line.Tag).Y1), new Point(((Line)line.Tag).X2, ((Line)line.Tag).Y2));
                     // Overlap here is judged by IsCoincidence, which means both lines lie on one
                     // infinite line.
                     if (src.IsCoincidence(star))

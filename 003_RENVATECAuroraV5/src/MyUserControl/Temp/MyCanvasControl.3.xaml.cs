@@ -440,9 +440,10 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
                     MyWindowControl window = SelectElementInfo as MyWindowControl;
                     if (window != null)
                     {
-                        // A window is moved only while the active element type is Window;
-                        // otherwise the move is ignored but still refreshed below.
-                        if (ElementType == ElementTypeEunm.Window)
+                        // A window is moved only while the select tool (CursorArrow) is active,
+                        // the same condition canvas_MouseMove drags it under; otherwise the move
+                        // is ignored but still refreshed below.
+                        if (ElementType == ElementTypeEunm.CursorArrow)
                         {
                             Point ep0 = Mouse.GetPosition(sender as FrameworkElement);
                             EndPoint = new Point((int)ep0.X, (int)ep0.Y);

@@ -281,7 +281,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
                 // Nothing changes unless the split dialog was confirmed.
                 if (winSplitModel.SubmitSign)
                 {
-                    double marginWidth = window.CurWinInfo.DisplayMode == 0 ? 0 : 0;
+                    double marginWidth = window.CurWinInfo.DisplayMode == 0 ? 0.75 : 0.5625;
                     var curDevCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
                     ISWindow curSrc = window.CurWinInfo;
                     // Snapshot the source before the first cell overwrites curSrc in place. The

@@ -536,13 +536,16 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         }
 
         /// <summary>
-        /// 把选中的元素推送到属性面板（MessageToken.ElementPropertyChanged）
+        /// 把选中的元素（控件）推送到属性面板，只刷新显示（MessageToken.ElementDefaultPropertyChanged）。
+        /// The user's own selection (an element's left mouse down, or a right click on the canvas)
+        /// sends ElementPropertyChanged, which also makes the element the default for new ones;
+        /// the canvas only redisplays its selection after it changed it, so the default stays.
         /// </summary>
         public void RefreshElementProperty()
         {
             if (SelectElementInfo != null)
             {
-                Messenger.Default.Send<object>(SelectElementInfo, MessageToken.ElementPropertyChanged);
+                Messenger.Default.Send<object>(SelectElementInfo, MessageToken.ElementDefaultPropertyChanged);
             }
         }
 

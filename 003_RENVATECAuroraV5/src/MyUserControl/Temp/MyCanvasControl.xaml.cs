@@ -38,7 +38,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
 				private Brush Brush = new SolidColorBrush(Color.FromRgb(255,255,255));
 
 				/// <summary>
-				/// Upper bound on windows, exposed for callers. Nothing in this class checks it.
+				/// Upper bound on windows; creating, pasting and splitting check it.
 				/// </summary>
 				public readonly int MaxWinCount = 16;
 				private int defaultwidth = 1920;

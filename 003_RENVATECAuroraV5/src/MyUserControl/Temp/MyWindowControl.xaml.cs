@@ -380,12 +380,12 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 // The click event is raised before the selection message, so the parent sees the
-                // click first. Listeners to ElementPropertyChanged then receive this tile's window
-                // info as the selected element.
+                // click first. Listeners to ElementPropertyChanged then receive this tile as the
+                // selected element.
                 RoutedEventArgs ex = new RoutedEventArgs(Evt_ElementClickEvent, this);
                 this.RaiseEvent(ex);
                 //先设置选择窗口
-                Messenger.Default.Send<object>(this.CurWinInfo, MessageToken.ElementPropertyChanged);
+                Messenger.Default.Send<object>(this, MessageToken.ElementPropertyChanged);
             }
         }
 

@@ -162,16 +162,12 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
                         else
                         {
                             inSource.IsSelected = false;
-                            // The row itself is broadcast only when IsSelected ends up false; the
-                            // ISID string is broadcast in both cases, on the same token.
-                            Messenger.Default.Send(e.Row, MessageToken.InpurSourceAudioChanged);
                         }
                         Messenger.Default.Send(inSource.ISID.ToString(), MessageToken.InpurSourceAudioChanged);
                     }
                     else
                     {
                         inSource.IsSelected = false;
-                        Messenger.Default.Send(e.Row, MessageToken.InpurSourceAudioChanged);
                         Messenger.Default.Send(inSource.ISID.ToString(), MessageToken.InpurSourceAudioChanged);
                     }
                 break;

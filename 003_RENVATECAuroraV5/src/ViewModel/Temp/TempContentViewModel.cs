@@ -1144,7 +1144,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                             }
                             // Reached only when the box is not connected. The import is then
                             // applied to the in-memory cache alone, and the current template is
-                            // re-applied from it.
+                            // re-applied from it unless it is the pre-edition template (ID 255).
                             if (CmdStr == "Import")
                             {
                                 List<Templete> list = new List<Templete>();
@@ -1179,7 +1179,10 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                 var myTempApplyViewModel = ServiceLocator.Current.GetInstance<MyTempApplyViewModel>();
                                 packet_vm.Refresh();
                                 myTempApplyViewModel.Refresh();
-                                packet_vm.TempApplyCommandExcute(new RadioButton() { Uid = cur_dev_cache.CurTemplete.TempleteID.ToString() });
+                                if (cur_dev_cache.CurTemplete.TempleteID != 255)
+                                {
+                                    packet_vm.TempApplyCommandExcute(new RadioButton() { Uid = cur_dev_cache.CurTemplete.TempleteID.ToString() });
+                                }
                                 MessageBox.Success(Application.Current.Resources["MsgTemImportSuccess"].ToString());
                             }
                             else if (CmdStr == "Export")
