@@ -194,7 +194,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
 
         public List<EnumberEntity> Scales { get; set; }
         public ObservableCollection<LCDFUNC> LCDFUNCS { get; private set; } = new ObservableCollection<LCDFUNC>();
-        private Visibility _PreEditionControl;
+        private Visibility _PreEditionControl = Visibility.Collapsed;
 
         public Visibility PreEditionControl
         {
@@ -1922,6 +1922,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                         if (!result.Sign)
                                         {
                                             MessageBox.Error(result.ErrorMsg);
+                                            return;
                                         }
                                     }
                                     control.RemoveElement(false);
