@@ -194,7 +194,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
 
         public List<EnumberEntity> Scales { get; set; }
         public ObservableCollection<LCDFUNC> LCDFUNCS { get; private set; } = new ObservableCollection<LCDFUNC>();
-        private Visibility _PreEditionControl;
+        private Visibility _PreEditionControl = Visibility.Collapsed;
 
         public Visibility PreEditionControl
         {
@@ -1144,7 +1144,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                             }
                             // Reached only when the box is not connected. The import is then
                             // applied to the in-memory cache alone, and the current template is
-                            // re-applied from it.
+                            // re-applied from it unless it is the pre-edition template (ID 255).
                             if (CmdStr == "Import")
                             {
                                 List<Templete> list = new List<Templete>();
@@ -1179,7 +1179,10 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                 var myTempApplyViewModel = ServiceLocator.Current.GetInstance<MyTempApplyViewModel>();
                                 packet_vm.Refresh();
                                 myTempApplyViewModel.Refresh();
-                                packet_vm.TempApplyCommandExcute(new RadioButton() { Uid = cur_dev_cache.CurTemplete.TempleteID.ToString() });
+                                if (cur_dev_cache.CurTemplete.TempleteID != 255)
+                                {
+                                    packet_vm.TempApplyCommandExcute(new RadioButton() { Uid = cur_dev_cache.CurTemplete.TempleteID.ToString() });
+                                }
                                 MessageBox.Success(Application.Current.Resources["MsgTemImportSuccess"].ToString());
                             }
                             else if (CmdStr == "Export")
@@ -1919,6 +1922,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                         if (!result.Sign)
                                         {
                                             MessageBox.Error(result.ErrorMsg);
+                                            return;
                                         }
                                     }
                                     control.RemoveElement(false);
