@@ -102,8 +102,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConfViews
         {
             if (BoxInfoSelect != null)
             {
-                // A null BoxIP skips this check and is passed on to CheckIP.
-                if (BoxInfoSelect.BoxIP == "")
+                if (string.IsNullOrEmpty(BoxInfoSelect.BoxIP))
                 {
                     MessageBox.Error(Application.Current.Resources["MsgAddDeviceIpNull"].ToString());
                     return;
@@ -116,7 +115,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConfViews
 
                 // The checks run in order and stop at the first failure, so only one error is
                 // shown at a time.
-                if (BoxInfoSelect.BoxMask == string.Empty)
+                if (string.IsNullOrEmpty(BoxInfoSelect.BoxMask))
                 {
                     MessageBox.Error(Application.Current.Resources["MsgAddDeviceMaskNull"].ToString());
                     return;
@@ -126,7 +125,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConfViews
                     MessageBox.Error(Application.Current.Resources["MsgAddDeviceMaskError"].ToString());
                     return;
                 }
-                if (BoxInfoSelect.BoxGateway == string.Empty)
+                if (string.IsNullOrEmpty(BoxInfoSelect.BoxGateway))
                 {
                     MessageBox.Error(Application.Current.Resources["MsgAddDeviceGatewayNull"].ToString());
                     return;
