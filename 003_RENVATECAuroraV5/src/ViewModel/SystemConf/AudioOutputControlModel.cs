@@ -96,7 +96,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             AudioOutSetting = null;
             AudioOutValue = 0;
             SelectSource = null;
-            switchCtr = true;
         }
         public void SetSourceGroups()
         {
