@@ -30,9 +30,9 @@ namespace RENVATEC.Aurora.Core.Entity
         /// </summary>
         public int BoxPort { get; set; } = 2000;
         /// <summary>
-        /// Aurora_Initiate 返回的连接 Key
+        /// Aurora_Initiate 返回的连接 Key；未连接时为空字符串（Aurora_CleanUp 把 null 当作“断开全部连接”）
         /// </summary>
-        public string ConKey { get; set; }
+        public string ConKey { get; set; } = string.Empty;
         /// <summary>
         /// 连接状态，取值见 BoxState
         /// </summary>
