@@ -449,38 +449,20 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
             }
             foreach (var child in thisCanvas.Children)
             {
+                Color color = child == element ? Colors.Blue : Colors.Black;
                 var w = child as MyWindowControl;
                 if (w != null)
                 {
-                    w.thisBorder.BorderBrush = new SolidColorBrush(w.CurWinInfo.BorderSwitch == 1 ? Colors.White : Colors.Black);
-                    continue;
+                    w.thisBorder.BorderBrush = new SolidColorBrush(child != element && w.CurWinInfo.BorderSwitch == 1 ? Colors.White : color);
                 }
-                var a = child as MyAnalogClockControl;
-                if (a != null)
+                else if (child is MyAnalogClockControl a)
                 {
-                    a.thisBorder.BorderBrush = new SolidColorBrush(Colors.Black);
-                    continue;
+                    a.thisBorder.BorderBrush = new SolidColorBrush(color);
                 }
-                var d = child as MyDigtalClockControl;
-                if (d != null)
+                else if (child is MyDigtalClockControl d)
                 {
-                    d.thisBorder.BorderBrush = new SolidColorBrush(Colors.Black);
+                    d.thisBorder.BorderBrush = new SolidColorBrush(color);
                 }
-            }
-            var window = element as MyWindowControl;
-            if (window != null)
-            {
-                window.thisBorder.BorderBrush = new SolidColorBrush(Colors.Blue);
-            }
-            var analog = element as MyAnalogClockControl;
-            if (analog != null)
-            {
-                analog.thisBorder.BorderBrush = new SolidColorBrush(Colors.Blue);
-            }
-            var digtalclock = element as MyDigtalClockControl;
-            if (digtalclock != null)
-            {
-                digtalclock.thisBorder.BorderBrush = new SolidColorBrush(Colors.Blue);
             }
             SelectElementInfo = element;
         }
