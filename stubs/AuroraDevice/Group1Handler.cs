@@ -53,8 +53,8 @@ namespace AuroraDevice
         public int Temperature { get; set; } = 452;
         public int Power0 { get; set; } = 401;
         public int Power1 { get; set; } = 389;
-        /// <summary>State of fan i+1; 0 is normal.</summary>
-        public byte[] FanStates { get; set; } = { 0, 0, 0, 1 };
+        /// <summary>State of fan i (ids 0..2, as the program shows them); 0 is normal.</summary>
+        public byte[] FanStates { get; set; } = { 0, 0, 1 };
 
         public DateTime Now => DateTime.Now + ClockOffset;
 
@@ -131,8 +131,8 @@ namespace AuroraDevice
                     if (!dev.AtLeast(1, 3)) return Reply.Fail(Reply.UnknownCommand);
                     Lcd = p; return Reply.Ok();
                 case 0x20: return Reply.Ok(Wire.Cat(Wire.U16(Temperature), Wire.U16(Power0), Wire.U16(Power1)));
-                case 0x21: return Reply.Ok(Wire.Cat(new[] { (byte)FanStates.Length, (byte)0 }, FanStates.SelectMany((s, n) => new[] { (byte)(n + 1), s }).ToArray()));
-                case 0x30: return Reply.Ok((byte)(2 + Dictionaries.Count));
+                case 0x21: return Reply.Ok(Wire.Cat(new[] { (byte)FanStates.Length, (byte)0 }, FanStates.SelectMany((s, n) => new[] { (byte)n, s }).ToArray()));
+                case 0x30: return Reply.Ok((byte)Dictionaries.Count);
                 case 0x31: return Download(Dictionaries, p);
                 case 0x33: return Download(Fonts, p);
                 case 0x32: case 0x34: return Save(cid, p);
@@ -205,7 +205,7 @@ namespace AuroraDevice
             {
                 case 0:
                     int i = 2;
-                    string name = cid == 0x34 ? Wire.Name(p, ref i) : "lang_" + id + ".xml";
+                    string name = cid == 0x34 ? Wire.Name(p, ref i) : "lang_" + id + ".xaml";
                     uploads[cid] = new Upload { Id = id, Name = name, Count = Wire.U16(p, i) };
                     break;
                 case 1:

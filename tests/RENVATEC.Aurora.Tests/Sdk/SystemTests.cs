@@ -90,7 +90,7 @@ namespace RENVATEC.Aurora.Tests.Sdk
                 Assert.Equal((515, 401), (t.BoxT, t.BoxP0));
 
                 var fans = box.Push<List<PushFanInfo>>(() => AuroraSDK.GetFanInfos(box.Key));
-                Assert.Equal(new[] { (1, 0), (2, 0), (3, 0), (4, 1) }, fans.Select(f => (f.FanID, f.FansState)));
+                Assert.Equal(new[] { (0, 0), (1, 0), (2, 1) }, fans.Select(f => (f.FanID, f.FansState)));
             }
         }
 
@@ -126,8 +126,9 @@ namespace RENVATEC.Aurora.Tests.Sdk
 
                     Ok(AuroraSDK.SaveLanguageDicFile(box.Key, Path.Combine(dir, "dic.xml")));
                     Ok(AuroraSDK.SaveLanguageFontFile(box.Key, Path.Combine(dir, "font.ttf"), "custom.ttf", _ => { }));
-                    Assert.Equal(3, (byte)Ok(AuroraSDK.GetLanguageCount(box.Key)));
+                    Assert.Equal(1, (byte)Ok(AuroraSDK.GetLanguageCount(box.Key)));
                     var gotDic = (object[])Ok(AuroraSDK.GetLangDicFile(box.Key, 2));
+                    Assert.EndsWith(".xaml", (string)gotDic[0]);
                     Assert.Equal(Encoding.UTF8.GetBytes(dic), ((List<byte>)gotDic[1]).ToArray());
                     var gotFont = (object[])Ok(AuroraSDK.GetLangFontFile(box.Key, 2));
                     Assert.Equal("custom.ttf", gotFont[0]);
@@ -135,7 +136,7 @@ namespace RENVATEC.Aurora.Tests.Sdk
                     Ok(AuroraSDK.SetSystemLanguage(box.Key, (byte)LanguageType.CUSTOM));
 
                     Ok(AuroraSDK.DelectCustomLanguage(box.Key, 2));
-                    Assert.Equal(2, (byte)Ok(AuroraSDK.GetLanguageCount(box.Key)));
+                    Assert.Equal(0, (byte)Ok(AuroraSDK.GetLanguageCount(box.Key)));
                     Assert.Equal((byte)LanguageType.ENGLISH, (byte)Ok(AuroraSDK.GetSystemLanguage(box.Key)));
                     Assert.Equal("02", AuroraSDK.GetLangFontFile(box.Key, 2).ErrorMsg);
                 }
