@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -17,12 +16,6 @@ namespace RENVATEC.AuroraV5.Common
         public INIFile(string INIPath)
         {
             path = INIPath;
-        }
-
-        /// <summary>文件路径</summary>
-        public string Path
-        {
-            get { return path; }
         }
 
         /// <summary>
@@ -73,61 +66,6 @@ namespace RENVATEC.AuroraV5.Common
                 return value;
             }
             return string.Empty;
-        }
-
-        /// <summary>
-        /// 写入 INI 文件（节或键不存在时添加，文件不存在时创建）。
-        /// </summary>
-        public void IniWriteValue(string Section, string Key, string Value)
-        {
-            var lines = new List<string>(File.Exists(path) ? File.ReadAllLines(path, Encoding.Default) : new string[0]);
-            string current = null;
-            int sectionEnd = -1;
-            bool sectionFound = false;
-            for (int i = 0; i < lines.Count; i++)
-            {
-                string line = lines[i].Trim();
-                if (line.StartsWith("["))
-                {
-                    if (sectionFound)
-                        break;
-                    int end = line.IndexOf(']');
-                    current = end > 0 ? line.Substring(1, end - 1).Trim() : null;
-                    if (string.Equals(current, Section, StringComparison.OrdinalIgnoreCase))
-                    {
-                        sectionFound = true;
-                        sectionEnd = i + 1;
-                    }
-                    continue;
-                }
-                if (!sectionFound)
-                    continue;
-                if (line.Length > 0 && line[0] != ';' && line[0] != '#')
-                {
-                    int eq = line.IndexOf('=');
-                    if (eq > 0 && string.Equals(line.Substring(0, eq).Trim(), Key, StringComparison.OrdinalIgnoreCase))
-                    {
-                        lines[i] = Key + "=" + Value;
-                        File.WriteAllLines(path, lines, Encoding.Default);
-                        return;
-                    }
-                }
-                if (line.Length > 0)
-                    sectionEnd = i + 1;
-            }
-            if (sectionFound)
-            {
-                lines.Insert(sectionEnd, Key + "=" + Value);
-            }
-            else
-            {
-                lines.Add("[" + Section + "]");
-                lines.Add(Key + "=" + Value);
-            }
-            string dir = System.IO.Path.GetDirectoryName(path);
-            if (!string.IsNullOrEmpty(dir))
-                Directory.CreateDirectory(dir);
-            File.WriteAllLines(path, lines, Encoding.Default);
         }
     }
 }

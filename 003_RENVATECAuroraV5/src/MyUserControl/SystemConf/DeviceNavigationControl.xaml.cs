@@ -1,15 +1,11 @@
-using CommonServiceLocator;
 using GalaSoft.MvvmLight.Messaging;
-using RENVATEC.AuroraV5.Common;
 using RENVATEC.AuroraV5.Messages;
 using RENVATEC.AuroraV5.MyUserControl.CustomControl;
 using RENVATEC.AuroraV5.View.UserViews;
-using RENVATEC.AuroraV5.ViewModel.SystemConf;
+using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -29,18 +25,19 @@ namespace RENVATEC.AuroraV5.MyUserControl.SystemConf
             InitializeComponent();
             this.InitLocalData();          
             Messenger.Default.Register<string>(this, MessageToken.SyncSwithchMenu, this.SyncSwithchMenu);
+            Messenger.Default.Register<BoxInfo>(this, MessageToken.SyncAddBoxInfo, this.SyncAddBoxInfo);
+            Messenger.Default.Register<BoxInfo>(this, MessageToken.SyncDeleteBoxInfo, this.SyncDeleteBoxInfo);
             Messenger.Default.Register<BoxInfo>(this, MessageToken.SyncChangeBoxState, this.SyncChangeBoxState);
         }
 
         private void InitLocalData()
         {
-            // The buttons show MyDeviceMenuViewModel's devices (the same BoxInfo objects), and
-            // follow its list: a device is added or removed here only once the view model has
-            // added or removed it (so a removal the user cancels keeps its button).
-            var boxInfoList = ServiceLocator.Current.GetInstance<MyDeviceMenuViewModel>().BoxInfoList;
-            boxInfoList.CollectionChanged += BoxInfoList_CollectionChanged;
+            // The folder path is concatenated directly, so it must end with a separator. If the
+            // file is absent, the list stays empty and no buttons are created.
+            var configFile = StaticFileConfig.SystemConfigPath + "DeviceInfos.xml";
+            if (System.IO.File.Exists(configFile))
             {
-                BoxInfos = boxInfoList.ToList();
+                BoxInfos = XmlHelper.XmlDeSerialize<List<BoxInfo>>(configFile);
                 // The buttons follow BoxOrderIndex ascending. List.Sort is not stable, so entries
                 // with equal indexes may appear in any order.
                 BoxInfos.Sort((x, y) => { return x.BoxOrderIndex.CompareTo(y.BoxOrderIndex); });
@@ -63,28 +60,6 @@ namespace RENVATEC.AuroraV5.MyUserControl.SystemConf
                     div.LineStroke = new SolidColorBrush(Color.FromRgb(100, 100, 100));
                     div.Tag = item;
                     this.SpDevices.Children.Add(div);
-                }
-            }
-            if (PublicSet.cur_device != null)
-            {
-                SyncSwithchMenu(PublicSet.cur_device.BoxIP);
-            }
-        }
-
-        private void BoxInfoList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
-        {
-            if (e.OldItems != null)
-            {
-                foreach (BoxInfo box in e.OldItems)
-                {
-                    SyncDeleteBoxInfo(box);
-                }
-            }
-            if (e.NewItems != null)
-            {
-                foreach (BoxInfo box in e.NewItems)
-                {
-                    SyncAddBoxInfo(box);
                 }
             }
         }

@@ -1,8 +1,10 @@
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Messaging;
 using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
 using RENVATEC.AuroraV5.Common;
 using RENVATEC.AuroraV5.Messages;
+using RENVATEC.AuroraV5.ViewModel.Temp;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -532,84 +534,11 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         }
 
         /// <summary>
-        /// 窗口大小改变后，更新窗口的比例提示线（line1、line2）：
-        /// 4:3 窗口标出 16:9 的上下边界，16:9 窗口标出 4:3 的左右边界；OSD 打开时按音柱和 UMD 偏移。
+        /// 窗口大小改变后，更新窗口的比例提示线：由窗口属性面板的 ChangedWindowLines 完成。
         /// </summary>
         public void ChangedWindowLines(MyWindowControl myWindow)
         {
-            if (myWindow == null || myWindow.CurWinInfo == null)
-            {
-                return;
-            }
-            try
-            {
-                var info = myWindow.CurWinInfo;
-                var Ratio = info.DisplayMode == 1 ? 0.75 : 0.5625;
-                var width = myWindow.Width;
-                var height = myWindow.Height;
-                if (double.IsNaN(width) || double.IsNaN(height))
-                {
-                    return;
-                }
-                double sLeft = 0, sTop = 0;
-                if (info.OsdMode != 0)
-                {
-                    var boxCache = PublicSet.cur_device == null ? null : PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
-                    InputSource source = boxCache?.ISources?.FirstOrDefault(s => s != null && s.ISID == info.ISID);
-                    // 音柱个数：组1 打开 CH1_2 时 2 个；组2 打开 CH3_4 时 4 个；每个音柱宽 5
-                    int audioOnff = 0;
-                    if (source != null && source.Audiochannel != null)
-                    {
-                        if (source.Audiochannel.CH1_2)
-                        {
-                            audioOnff = 2;
-                        }
-                        if ((int)source.SourceGroupa >= 16 && source.Audiochannel.CH3_4)
-                        {
-                            audioOnff = 4;
-                        }
-                    }
-                    if (info.AudioSwitch == 1)
-                    {
-                        sLeft = audioOnff * 5;
-                    }
-                    if (info.LeftTally == 1 || info.RightTally == 1 || info.UmdSwith == 1)
-                    {
-                        sTop = 16;
-                    }
-                }
-
-                if (info.DisplayMode == 0)
-                {
-                    double y1 = (height - width * Ratio) / 2 - sTop * Ratio;
-                    double y2 = height - (height - width * Ratio) / 2 - sTop * Ratio;
-                    myWindow.line1.X1 = sLeft;
-                    myWindow.line1.Y1 = y1;
-                    myWindow.line1.X2 = width;
-                    myWindow.line1.Y2 = y1;
-                    myWindow.line2.X1 = sLeft;
-                    myWindow.line2.Y1 = y2;
-                    myWindow.line2.X2 = width;
-                    myWindow.line2.Y2 = y2;
-                }
-                else
-                {
-                    double x1 = (width - height / Ratio) / 2 + sLeft * Ratio;
-                    double x2 = (width - height / Ratio) / 2 + height / Ratio + sLeft * Ratio;
-                    myWindow.line1.X1 = x1;
-                    myWindow.line1.Y1 = 0;
-                    myWindow.line1.X2 = x1;
-                    myWindow.line1.Y2 = height - sTop;
-                    myWindow.line2.X1 = x2;
-                    myWindow.line2.Y1 = 0;
-                    myWindow.line2.X2 = x2;
-                    myWindow.line2.Y2 = height - sTop;
-                }
-            }
-            catch (Exception ex)
-            {
-                MyLog.Logger_Error(ex, LogType.PCClient);
-            }
+            ServiceLocator.Current.GetInstance<MyWindowPropertyViewModel>().ChangedWindowLines(myWindow);
         }
 
         #endregion

@@ -94,29 +94,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             Messenger.Default.Register<bool>(this, MessageToken.SyncAddBoxInfo, SyncAddBoxInfo);
             Messenger.Default.Register<BoxInfo>(this, MessageToken.SyncDeleteBoxInfo, SyncDeleteBoxInfo);
             Messenger.Default.Register<bool>(this, MessageToken.IsLoadComplete, IsLoadComplete);
-            // DeviceNavigationControl 的设备按钮与状态按钮
-            Messenger.Default.Register<string>(this, MessageToken.SyncSwithchDevice, SyncSwithchDevice);
-            Messenger.Default.Register<bool>(this, MessageToken.ConClick, ConClick);
-        }
-
-        /// <summary>
-        /// DeviceNavigationControl 选择了设备（IP）：与设备栏的单选按钮相同的切换。
-        /// </summary>
-        void SyncSwithchDevice(string BoxIp)
-        {
-            var box = BoxInfoList.FirstOrDefault(s => s.BoxIP == BoxIp);
-            if (box != null)
-            {
-                SwitchDevice(box);
-            }
-        }
-
-        /// <summary>
-        /// DeviceNavigationControl 的状态按钮：连接/断开当前设备。
-        /// </summary>
-        void ConClick(bool state)
-        {
-            BtnConnectCommandExcute();
         }
 
         private void BtnLanguageConf()
@@ -207,7 +184,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                          boxs[0].IsSelected = true;
                         PublicSet.cur_device = boxs[0];
                         CurDevState = PublicSet.cur_device.BoxState;
-                        Messenger.Default.Send(PublicSet.cur_device.BoxIP, MessageToken.SyncSwithchMenu);
                     }
                 }
                 else
@@ -299,7 +275,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     if (PublicSet.cur_device.BoxIP.Equals(ip))
                     {
                         CurDevState = PublicSet.cur_device.BoxState;
-                        Messenger.Default.Send(PublicSet.cur_device, MessageToken.SyncChangeBoxState);
                     }
                 }
                 else if (sign)
@@ -333,7 +308,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                                     if (PublicSet.cur_device.BoxIP.Equals(ip))
                                     {
                                         CurDevState = PublicSet.cur_device.BoxState;
-                                        Messenger.Default.Send(PublicSet.cur_device, MessageToken.SyncChangeBoxState);
                                     }
                                     tempcontent_vm.Refresh(true);
                                 });
@@ -704,7 +678,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                                 // CurDevState tracks the selected unit, not the reconnected one,
                                 // so it is read from cur_device.
                                 CurDevState = PublicSet.cur_device.BoxState;
-                                Messenger.Default.Send(PublicSet.cur_device, MessageToken.SyncChangeBoxState);
                                 XmlHelper.XmlSerialize(BoxInfoList, StaticFileConfig.SystemConfigPath + "DeviceInfos.xml");
                                 InitOnlineDeviceData(box);
                                 msg_svm.TxtMsg = "";
@@ -825,7 +798,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     });
                     XmlHelper.XmlSerialize(BoxInfoList, StaticFileConfig.SystemConfigPath + "DeviceInfos.xml");
                     loading.Close();
-                    Messenger.Default.Send(PublicSet.cur_device, MessageToken.SyncChangeBoxState);
                 });
             });
             // Blocks the UI with the loading window until the task closes it after the refresh.
@@ -835,16 +807,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
         private void RbSwitchCommandExcute(RadioButton rb)
         {
             if (rb.DataContext is BoxInfo box)
-            {
-                SwitchDevice(box);
-            }
-        }
-
-        /// <summary>
-        /// 切换当前设备。结束时（包括用户拒绝切换）发送 SyncSwithchMenu（当前设备 IP），使 DeviceNavigationControl 显示实际的当前设备。
-        /// </summary>
-        void SwitchDevice(BoxInfo box)
-        {
             {
                 if (PublicSet.cur_device != null)
                 {
@@ -860,7 +822,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         // put back.
                         PublicSet.cur_device.IsSelected = true;
                         box.IsSelected = false;
-                        Messenger.Default.Send(PublicSet.cur_device.BoxIP, MessageToken.SyncSwithchMenu);
                         return;
                     }
                 }
@@ -910,7 +871,6 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     });
                 });
                 win.ShowDialog();
-                Messenger.Default.Send(box.BoxIP, MessageToken.SyncSwithchMenu);
             }
         }
 

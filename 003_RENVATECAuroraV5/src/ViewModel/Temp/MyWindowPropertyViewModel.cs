@@ -1201,7 +1201,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
         /// 根据窗口信息，调整提示线的位置
         /// </summary>
         /// <param name="myWindow"></param>
-        private void ChangedWindowLines(MyWindowControl myWindow)
+        public void ChangedWindowLines(MyWindowControl myWindow)
         {
             try
             {
