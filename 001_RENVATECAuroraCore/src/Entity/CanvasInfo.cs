@@ -98,11 +98,11 @@ namespace RENVATEC.Aurora.Core.Entity
         };
 
         /// <summary>
-        /// 如 "1920x1080@60"
+        /// 如 "1920x1080"（画布的 StrRelution 按 宽x高 读取）
         /// </summary>
         public override string ToString()
         {
-            return HActivePixels + "x" + VActivePixels + "@" + RefreshRate;
+            return HActivePixels + "x" + VActivePixels;
         }
     }
 

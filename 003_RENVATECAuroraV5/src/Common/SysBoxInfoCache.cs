@@ -26,9 +26,9 @@ namespace RENVATEC.AuroraV5.Common
         /// </summary>
         public List<Aurora.Core.Entity.Templete> Templetes = new List<Aurora.Core.Entity.Templete>();
         /// <summary>
-        /// 当前模板
+        /// 当前模板（255：没有已保存的当前模板，与设备的应答相同）
         /// </summary>
-        public Aurora.Core.Entity.Templete CurTemplete;
+        public Aurora.Core.Entity.Templete CurTemplete = new Aurora.Core.Entity.Templete() { TempleteID = 255 };
         /// <summary>
         /// 模板加锁标志
         /// </summary>

@@ -324,6 +324,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
 
         private void ValueChangedExcute(ImageButton button)
         {
+            if (!switchCtr)
+                return;
             if (AudioOutSetting != null)
             {
                 ChangedAudioOutImaged((int)AudioOutSetting.volume);

@@ -741,6 +741,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                                 PublicSet.cur_device.BoxState = 1;
                                 CurDevState = PublicSet.cur_device.BoxState;
                                 PublicSet.cur_device.ConKey = newKey;
+                                // 离线时编辑的自定义模板先询问是否下发，再由设备的数据替换缓存
+                                OnlineTempletesWins(PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP));
                                 InitOnlineDeviceData(PublicSet.cur_device);
                             }
                             catch (Exception ex)
@@ -1200,6 +1202,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                 box.BoxName = setting_box.BoxName;
                 box.BoxType = setting_box.BoxType;
                 box.FirmwareVersion = setting_box.FirmwareVersion;
+                box.ShowFirmwareVersion = setting_box.FirmwareVersion;
                 box.ProtocalVersion = setting_box.ProtocalVersion;
                 box.FPGAVersion = setting_box.FPGAVersion;
                 box.KernelVersion = setting_box.KernelVersion;
