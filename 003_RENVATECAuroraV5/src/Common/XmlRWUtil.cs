@@ -616,9 +616,12 @@ namespace RENVATEC.AuroraV5.Common
             };
         }
 
-        private static AnalogClock1 ToAnalogClock1(AnaLogClock c)
+        /// <summary>
+        /// 时钟公共部分：缓存 → 布局文件
+        /// </summary>
+        private static T ToClock1<T>(Clock c) where T : Clock1, new()
         {
-            return new AnalogClock1
+            return new T
             {
                 Id = c.ClockID,
                 Name = c.ClockName,
@@ -628,115 +631,92 @@ namespace RENVATEC.AuroraV5.Common
                 Top = c.ClockTop,
                 Width = c.ClockWidth,
                 Height = c.ClockHeight,
-                Mode = c.ClockMode,
-                Style = c.ClockStyle,
-                BiasHour = c.Clock_OffsetHour,
-                BiasMinute = c.Clock_OffsetMinute,
-                BiasSecond = c.Clock_OffsetSecond,
             };
+        }
+
+        /// <summary>
+        /// 时钟公共部分：布局文件 → 缓存
+        /// </summary>
+        private static T ToClock<T>(Clock1 c, byte templeteId) where T : Clock, new()
+        {
+            return new T
+            {
+                ClockID = (byte)c.Id,
+                TempleteID = templeteId,
+                ClockName = c.Name,
+                ClockNameSwitch = (byte)c.DisplayName,
+                Layer = c.Layer,
+                ClockLeft = c.Left,
+                ClockTop = c.Top,
+                ClockWidth = c.Width,
+                ClockHeight = c.Height,
+            };
+        }
+
+        private static AnalogClock1 ToAnalogClock1(AnaLogClock c)
+        {
+            AnalogClock1 x = ToClock1<AnalogClock1>(c);
+            x.Mode = c.ClockMode;
+            x.Style = c.ClockStyle;
+            x.BiasHour = c.Clock_OffsetHour;
+            x.BiasMinute = c.Clock_OffsetMinute;
+            x.BiasSecond = c.Clock_OffsetSecond;
+            return x;
         }
 
         private static AnaLogClock ToAnaLogClock(AnalogClock1 c, byte templeteId)
         {
-            return new AnaLogClock
-            {
-                ClockID = (byte)c.Id,
-                TempleteID = templeteId,
-                ClockName = c.Name,
-                ClockNameSwitch = (byte)c.DisplayName,
-                Layer = c.Layer,
-                ClockLeft = c.Left,
-                ClockTop = c.Top,
-                ClockWidth = c.Width,
-                ClockHeight = c.Height,
-                ClockMode = (byte)c.Mode,
-                ClockStyle = (byte)c.Style,
-                Clock_OffsetHour = (byte)c.BiasHour,
-                Clock_OffsetMinute = (byte)c.BiasMinute,
-                Clock_OffsetSecond = (byte)c.BiasSecond,
-            };
+            AnaLogClock x = ToClock<AnaLogClock>(c, templeteId);
+            x.ClockMode = (byte)c.Mode;
+            x.ClockStyle = (byte)c.Style;
+            x.Clock_OffsetHour = (byte)c.BiasHour;
+            x.Clock_OffsetMinute = (byte)c.BiasMinute;
+            x.Clock_OffsetSecond = (byte)c.BiasSecond;
+            return x;
         }
 
         private static DigitalClock1 ToDigitalClock1(DigtalClock c)
         {
-            return new DigitalClock1
-            {
-                Id = c.ClockID,
-                Name = c.ClockName,
-                DisplayName = c.ClockNameSwitch,
-                Layer = c.Layer,
-                Left = c.ClockLeft,
-                Top = c.ClockTop,
-                Width = c.ClockWidth,
-                Height = c.ClockHeight,
-                Mode = c.ClockMode,
-                BiasHour = c.Clock_OffsetHour,
-                BiasMinute = c.Clock_OffsetMinute,
-                BiasSecond = c.Clock_OffsetSecond,
-            };
+            DigitalClock1 x = ToClock1<DigitalClock1>(c);
+            x.Mode = c.ClockMode;
+            x.BiasHour = c.Clock_OffsetHour;
+            x.BiasMinute = c.Clock_OffsetMinute;
+            x.BiasSecond = c.Clock_OffsetSecond;
+            return x;
         }
 
         private static DigtalClock ToDigtalClock(DigitalClock1 c, byte templeteId)
         {
-            return new DigtalClock
-            {
-                ClockID = (byte)c.Id,
-                TempleteID = templeteId,
-                ClockName = c.Name,
-                ClockNameSwitch = (byte)c.DisplayName,
-                Layer = c.Layer,
-                ClockLeft = c.Left,
-                ClockTop = c.Top,
-                ClockWidth = c.Width,
-                ClockHeight = c.Height,
-                ClockMode = (byte)c.Mode,
-                Clock_OffsetHour = (byte)c.BiasHour,
-                Clock_OffsetMinute = (byte)c.BiasMinute,
-                Clock_OffsetSecond = (byte)c.BiasSecond,
-            };
+            DigtalClock x = ToClock<DigtalClock>(c, templeteId);
+            x.ClockMode = (byte)c.Mode;
+            x.Clock_OffsetHour = (byte)c.BiasHour;
+            x.Clock_OffsetMinute = (byte)c.BiasMinute;
+            x.Clock_OffsetSecond = (byte)c.BiasSecond;
+            return x;
         }
 
         private static CountdownClock1 ToCountdownClock1(CountdownClock c)
         {
-            return new CountdownClock1
-            {
-                Id = c.ClockID,
-                Name = c.ClockName,
-                DisplayName = c.ClockNameSwitch,
-                Layer = c.Layer,
-                Left = c.ClockLeft,
-                Top = c.ClockTop,
-                Width = c.ClockWidth,
-                Height = c.ClockHeight,
-                Year = c.ClockYear,
-                Month = c.ClockMonth,
-                Day = c.ClockDay,
-                Hour = c.ClockHour,
-                Minute = c.ClockMinute,
-                Second = c.ClockSecond,
-            };
+            CountdownClock1 x = ToClock1<CountdownClock1>(c);
+            x.Year = c.ClockYear;
+            x.Month = c.ClockMonth;
+            x.Day = c.ClockDay;
+            x.Hour = c.ClockHour;
+            x.Minute = c.ClockMinute;
+            x.Second = c.ClockSecond;
+            return x;
         }
 
         private static CountdownClock ToCountdownClock(CountdownClock1 c, byte templeteId)
         {
-            return new CountdownClock
-            {
-                ClockID = (byte)c.Id,
-                TempleteID = templeteId,
-                ClockName = c.Name,
-                ClockNameSwitch = (byte)c.DisplayName,
-                Layer = c.Layer,
-                ClockLeft = c.Left,
-                ClockTop = c.Top,
-                ClockWidth = c.Width,
-                ClockHeight = c.Height,
-                ClockYear = c.Year,
-                ClockMonth = c.Month,
-                ClockDay = c.Day,
-                ClockHour = c.Hour,
-                ClockMinute = c.Minute,
-                ClockSecond = c.Second,
-            };
+            CountdownClock x = ToClock<CountdownClock>(c, templeteId);
+            x.ClockYear = c.Year;
+            x.ClockMonth = c.Month;
+            x.ClockDay = c.Day;
+            x.ClockHour = c.Hour;
+            x.ClockMinute = c.Minute;
+            x.ClockSecond = c.Second;
+            return x;
         }
 
         #endregion
