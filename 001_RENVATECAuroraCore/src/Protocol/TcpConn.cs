@@ -29,6 +29,11 @@ namespace RENVATEC.Aurora.Core.Protocol
          private bool ReconStartSign = false;
 
          /// <summary>
+         /// Bytes of a frame not yet complete at the end of a read, prepended to the next read.
+         /// </summary>
+         private List<byte> recvRemain = new List<byte>();
+
+         /// <summary>
          /// Group and command bytes of the last request that timed out, so its late reply can be
          /// discarded rather than returned to the next caller.
          /// </summary>
@@ -159,8 +164,8 @@ namespace RENVATEC.Aurora.Core.Protocol
             {
                 if (socket.Connected)
                 {
-                    socket.Disconnect(false);
                     socket.Shutdown(SocketShutdown.Both);
+                    socket.Disconnect(false);
                 }
 
                 socket.Close();
@@ -192,6 +197,12 @@ namespace RENVATEC.Aurora.Core.Protocol
 
                 byte[] datas = new byte[EndReceiveLen];
                 Array.Copy(Buf, 0, datas, 0, EndReceiveLen);
+                if (recvRemain.Count > 0)
+                {
+                    datas = recvRemain.Concat(datas).ToArray();
+                    EndReceiveLen = datas.Length;
+                    recvRemain.Clear();
+                }
 
                 // A frame has a 10-byte header with the payload length in bytes 6..9, so a 5-byte
                 // payload makes a 15-byte frame.
@@ -207,13 +218,15 @@ namespace RENVATEC.Aurora.Core.Protocol
                     List<byte[]> vs=new List<byte[]>();
                     List<byte> data2=new List<byte>(datas);
 
-                    // Frames start with 0xEB followed by 0xA6; splitting happens only when the
-                    // buffer starts on a frame boundary.
+                    // Frames start with 0xEB followed by 0xA6; bytes before the first 0xEB are
+                    // skipped so splitting starts on a frame boundary.
                     int First = data2.IndexOf(0xEB);
 
                     if(First > -1 && First != 0)
                     {
                         MyLog.Logger_Error("出现不是粘包不是从头开始的情况...", LogType.SDK);
+                        data2.RemoveRange(0, First);
+                        First = 0;
                     }
                   
                     while(First == 0 && data2.Count >= 10)
@@ -221,10 +234,14 @@ namespace RENVATEC.Aurora.Core.Protocol
                         if (data2[First + 1] == 0xA6)
                         {
                             int count = ByteUtil.Bytes4ToInt(data2.Skip(6).Take(4).ToArray(), true);
-                            // A truncated or negative length stops the split. The remaining bytes
-                            // are dropped, not kept for the next read.
+                            // A truncated or negative length stops the split. A truncated frame
+                            // is kept for the next read.
                             if (count < 0 || count > data2.Count - 10)
                             {
+                                if (count >= 0)
+                                {
+                                    recvRemain.AddRange(data2);
+                                }
                                 break;
                             }
                             byte[] newData = data2.Take(10 + count).ToArray();
@@ -237,7 +254,11 @@ namespace RENVATEC.Aurora.Core.Protocol
                             break;
                         }
                     }
-
+                    // A frame cut inside its 10-byte header is kept for the next read as well.
+                    if (First == 0 && data2.Count > 0 && data2.Count < 10)
+                    {
+                        recvRemain.AddRange(data2);
+                    }
 
                     foreach(byte[] tmpdata in vs)
                     {
@@ -415,7 +436,7 @@ namespace RENVATEC.Aurora.Core.Protocol
         /// </summary>
         private bool IsSocketConnected()
         {
-            if(  socket.Poll(3000, SelectMode.SelectRead))
+            if(  socket.Poll(3000, SelectMode.SelectRead) && socket.Available == 0)
             {
                 return true;
             }
@@ -432,6 +453,7 @@ namespace RENVATEC.Aurora.Core.Protocol
                 // Clears the stale timed-out marker, since replies from the old connection cannot
                 // arrive on the new one.
                 TimeOutData = null;
+                recvRemain.Clear();
 
                 Close();
                 socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
