@@ -123,7 +123,7 @@ namespace RENVATEC.Aurora.Core.Protocol
 
         private bool IsSocketConnected()
         {
-            if (socket.Poll(3000, SelectMode.SelectRead))
+            if (socket.Poll(3000, SelectMode.SelectRead) && socket.Available == 0)
             {
                 return true;
             }
