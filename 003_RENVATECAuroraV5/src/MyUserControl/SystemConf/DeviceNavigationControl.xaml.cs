@@ -183,6 +183,8 @@ namespace RENVATEC.AuroraV5.MyUserControl.SystemConf
                             // The received instance replaces the Tag, so later clicks and
                             // selections read its BoxState and BoxName.
                             btn.Tag = box;
+                            box.IsSelected = bBox.IsSelected;
+                            if (box.IsSelected)
                             switch (box.BoxState)
                             {
                                 case 0:
