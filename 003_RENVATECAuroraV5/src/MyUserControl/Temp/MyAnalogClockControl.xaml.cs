@@ -222,8 +222,12 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         public void AngleLocation()
         {
             // The time comes from the cached system time of the current device, not from this PC.
-            // The cache and its SysConfig are read without a null check.
+            // With no cache the hands are left as they are. Its SysConfig is read without a null check.
             var boxCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
+            if (boxCache == null)
+            {
+                return;
+            }
 
             var year = boxCache.SysConfig.BoxSysTime.Year;
             var day = boxCache.SysConfig.BoxSysTime.Day;
