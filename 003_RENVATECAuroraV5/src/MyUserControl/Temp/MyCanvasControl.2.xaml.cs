@@ -21,7 +21,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
         void canvas_MouseMove(object sender, MouseEventArgs e)
         {
             // While the device's template is locked, all dragging is ignored.
-            if (PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP).TempleteLock)
+            if (PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP)?.TempleteLock == true)
             {
                 return;
             }

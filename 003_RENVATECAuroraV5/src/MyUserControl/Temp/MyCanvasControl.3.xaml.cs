@@ -46,8 +46,8 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
 
             int width = (int)Math.Abs(EndPoint.X - StartPoint.X);
             int height = (int)Math.Abs(EndPoint.Y - StartPoint.Y);
-            int left = StartPoint.X < ep.X ? (int)StartPoint.X : (int)ep.X;
-            int top = StartPoint.Y < ep.Y ? (int)StartPoint.Y : (int)ep.Y;
+            int left = StartPoint.X < EndPoint.X ? (int)StartPoint.X : (int)EndPoint.X;
+            int top = StartPoint.Y < EndPoint.Y ? (int)StartPoint.Y : (int)EndPoint.Y;
             // Real sizes are canvas pixels divided by SizeScale. For example, with SizeScale 0.5 a
             // 100 pixel drag becomes 200 real units, and these are the units stored and sent to
             // the device.
@@ -639,7 +639,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
             SetOldElement();
             // The template is flagged as edited only after a real change, so the click, too-small
             // and no-selection paths never reach this line.
-            boxInfo.SetBeenEdited(true);
+            boxInfo?.SetBeenEdited(true);
             thisCanvas.ReleaseMouseCapture();
             #endregion
         }

@@ -602,7 +602,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
             }
             // Selection and highlighting still happen on a locked template, but no drag is
             // started.
-            if (PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP).TempleteLock)
+            if (PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP)?.TempleteLock == true)
             {
                 return;
             }
