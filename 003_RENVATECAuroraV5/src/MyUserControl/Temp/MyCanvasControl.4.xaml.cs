@@ -293,7 +293,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
 				if (top <= 0) top = real_rect.Height;
 				real_rect.Height = top;
 				real_rect.Width = real_rect.Height / model;
-				if (real_rect.Width > realSize.Width || real_rect.Width + real_rect.X > realSize.Width)
+				if (real_rect.Width > realSize.Width || (real_rect.Width + real_rect.X > realSize.Width && real_rect.X < realSize.Width))
 				{
 					real_rect = GetSuitableRect(real_rect, model, restrict);
 				}
