@@ -309,63 +309,63 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
 			int second = timenow.Second;
 			// Minutes carry into the hour, so 10:50 plus 20 minutes gives 11:10.
 			minute = minute + minutef;
+			hour += hourf;
 			if (minute >= 60)
 			{
 				minute = minute - 60;
 				hour = hour + 1;
-				hour += hourf;
-				// Hours carry into the day, and the day rolls into the next month using a fixed
-				// length per month.
-				if (hour >= 24)
+			}
+			// Hours carry into the day, and the day rolls into the next month using a fixed
+			// length per month.
+			if (hour >= 24)
+			{
+				hour = hour - 24;
+				day = day + 1;
+				switch (month)
 				{
-					hour = hour - 24;
-					day = day + 1;
-					switch (month)
-					{
-						case 1:
-						case 3:
-						case 5:
-						case 7:
-						case 8:
-						case 10:
-						case 12:
-							if (day > 31)
+					case 1:
+					case 3:
+					case 5:
+					case 7:
+					case 8:
+					case 10:
+					case 12:
+						if (day > 31)
+						{
+							day = day - 31;
+							month = month + 1;
+							if (month > 12)
 							{
-								day = day - 31;
-								month = month + 1;
-								if (month > 12)
-								{
-									month = 1;
-									year = year + 1;
-								}
+								month = 1;
+								year = year + 1;
 							}
-							break;
-						case 2:
-							if (year % 4 == 0)
+						}
+						break;
+					case 2:
+						if (year % 4 == 0)
+						{
+							if (day > 29)
 							{
-								if (day > 29)
-								{
-									day = day - 29;
-									month = month + 1;
-								}
-							}
-							else
-							{
-								if (day > 28)
-								{
-									day = day - 28;
-									month = month + 1;
-								}
-							}
-							break;
-						default:
-							if (day > 30)
-							{
-								day = day - 30;
+								day = day - 29;
 								month = month + 1;
 							}
-							break;
-					}
+						}
+						else
+						{
+							if (day > 28)
+							{
+								day = day - 28;
+								month = month + 1;
+							}
+						}
+						break;
+					default:
+						if (day > 30)
+						{
+							day = day - 30;
+							month = month + 1;
+						}
+						break;
 				}
 			}
 			timenow = new DateTime(year, month, day, hour, minute, second);
