@@ -67,7 +67,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
                         var BoxCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
                         // A locked template blocks pasting before any limit check or canvas change
                         // is made.
-                        if (BoxCache.TempleteLock) return;
+                        if (BoxCache?.TempleteLock == true) return;
                         if (CtrlCopyElementInfo is MyWindowControl)
                         {
                             MyWindowControl WinControlInfo = (MyWindowControl)CtrlCopyElementInfo;
@@ -242,7 +242,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
                 {
                     // Deleting is blocked by the template lock as well. Properties are refreshed
                     // even when nothing is selected.
-                    if (PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP).TempleteLock) return;
+                    if (PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP)?.TempleteLock == true) return;
                     if (SelectElementInfo != null)
                     {
                         DelectElement(SelectElementInfo);
