@@ -329,7 +329,7 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
 						{
 								WinMaxRect.Width = WinMaxRect.Height / bl;
 						}
-						if (adw1 + WinMaxRect.Height / bl > selectedmax)
+						if (adw1 + WinMaxRect.Height / bl > (adw2 > adw1 ? adw2 : adw1))
 						{
 								WinMaxRect.Height = WinMaxRect.Width * bl;
 						}
