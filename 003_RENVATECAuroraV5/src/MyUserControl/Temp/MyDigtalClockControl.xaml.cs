@@ -32,7 +32,10 @@ namespace RENVATEC.AuroraV5.MyUserControl.Temp
             // This expects cached info for the current device. Its SysConfig is read without a
             // null check in both clock branches.
             SysBoxInfoCache boxInfo = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
-            
+            if (boxInfo == null)
+            {
+                return;
+            }
            
             if (this.Tag is DigtalClock)
             {
