@@ -46,6 +46,11 @@ namespace RENVATEC.AuroraV5.View.UserViews
                 MessageBox.Error(Application.Current.Resources["MsgNotarizePassIsNullError"].ToString(), null);
                 return;
             }
+            if (newPassword.Password != verityPassword.Password)
+            {
+                MessageBox.Error(Application.Current.Resources["MsgNotarizePassIsNullError"].ToString(), null);
+                return;
+            }
             UserInfo userInfo = SQLiteDBHelper.QuerySingle<UserInfo>("select id,UserName,UserPwd from UserInfo WHERE UserName=@UserName and UserPwd=@UserPwd", new
             {
                 UserName = TxtUserName,
