@@ -147,6 +147,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
 
                 List<byte> all_datas = new List<byte>();
                 Task.Run(() => {
+                    try {
                     var rm = AuroraSDK.ExportSystemConfigService(cur_dev_cache.boxInfo.ConKey, is_sys, is_isset, is_layout);
                     if(rm.Sign) {
                         all_datas = (List<byte>)rm.Data;
@@ -162,6 +163,11 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
                     else {
                         MessageBox.Error(rm.ErrorMsg, null);
                     }
+                    }
+                    catch(Exception ex) {
+                        MessageBox.Error(ex.Message, null);
+                    }
+                    finally {
 
                     // The path is cleared and the window closed on both success and failure, so
                     // the user must pick a path again before the next export.
@@ -169,6 +175,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
                         TxtFilePath = "";
                         loadingwin.Close();
                     });
+                    }
                 });
 
                 // This call returns only once the task has closed the window, so the lines after

@@ -1116,6 +1116,8 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                     }
                                     Task.Run(() =>
                                     {
+                                        try
+                                        {
                                         ReMsgInfo result = AuroraSDK.ExportTemplete(cur_dev_cache.boxInfo.ConKey, (byte)0, temp_ids);
                                         if (result.Sign)
                                         {
@@ -1133,10 +1135,18 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                         {
                                             MessageBox.Error(result.ErrorMsg);
                                         }
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            MessageBox.Error(ex.Message);
+                                        }
+                                        finally
+                                        {
                                         DispatcherHelper.UIDispatcher.Invoke(() =>
                                         {
                                             loading.Close();
                                         });
+                                        }
                                     });
                                 }
                                 loading.ShowDialog();
