@@ -161,8 +161,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
                     var res1 = dialog.ShowDialog();
                     if(res1 == false) return;
                     TxtLangFontPath = dialog.FileName;
-                    // This is the only place the font file name is set, so it stays valid until
-                    // the next selection.
+                    // The font file name is set here together with its path and cleared with it
+                    // in Refresh.
                     TxtLangFontFileName = dialog.SafeFileName;
                     break;
 
@@ -199,7 +199,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
 
                     Task.Run(() => {
                         // If the file has been removed since it was selected, nothing is uploaded
-                        // and the loading window stays open.
+                        // and the loading window is closed.
                         if(File.Exists(TxtFirmwarePath)) {
                             byte[] bytes = File.ReadAllBytes(TxtFirmwarePath);
 
@@ -223,6 +223,11 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
                             else {
                                 MessageBox.Error(rm_upg.ErrorMsg);
                             }
+                        }
+                        else {
+                            DispatcherHelper.UIDispatcher.Invoke(() => {
+                                loadingWinFrm.Close();
+                            });
                         }
                     });
 
@@ -301,12 +306,12 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
 
         /// <summary>
         /// Clears the chosen paths and reloads the version shown for the selected device. The font
-        /// file name is not cleared, so a later "Lang" upload can still pass the font check with an
-        /// empty font path.
+        /// file name is cleared with its path, so a later "Lang" upload needs a new font selection.
         /// </summary>
         public void Refresh() {
             TxtFirmwarePath = string.Empty;
             TxtLangFontPath = string.Empty;
+            TxtLangFontFileName = string.Empty;
             TxtDicPath = string.Empty;
             UpdateDicSucceed = false;
 
