@@ -485,7 +485,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                                     {
                                         txt_head = txt_head.Remove(index_l, 1);
                                     }
-                                    SQLiteDBHelper.Execute(sql, new { ISID = info.ISID, DevIp = ip, AlarmTime = DateTime.Now, AlarmContent = txt_head, AlarmType = 0, AlarmState = 0 });
+                                    SQLiteDBHelper.Execute(sql, new { ISID = info.ISID, DevIp = ip, AlarmTime = DateTime.Now, AlarmContent = txt_head, AlarmType = 0, AlarmState = 1 });
                                     if (ip == PublicSet.cur_device?.BoxIP)
                                     {
                                         msg_svm.TxtMsg = txt_head;
