@@ -599,12 +599,13 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             // deletion.
             IdDelectLang = true;
             // When the device is online, it must accept the delete first. On failure, nothing
-            // local changes, but the flag is not cleared on this path.
+            // local changes, and the flag is cleared.
             if (SysConfig.box.BoxState == 1)
             {
                 ReMsgInfo remi = AuroraSDK.DelectCustomLanguage(SysConfig.box.ConKey, (int)LanguageModuleType.SYSTEM);
                 if (!remi.Sign)
                 {
+                    IdDelectLang = false;
                     MessageBox.Error(remi.ErrorMsg);
                     return;
                 }
@@ -625,6 +626,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     ReMsgInfo remi = AuroraSDK.SetSystemLanguage(SysConfig.box.ConKey, (byte)LanguageType.ENGLISH);//模拟下设置英文 同步
                     if (!remi.Sign)
                     {
+                        IdDelectLang = false;
                         return;
                     }
                 }
@@ -1013,9 +1015,9 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                 MessageBox.Error(Application.Current.Resources["MsgAddDeviceGatewayAddrError"].ToString());
                 return;
             }
-            // Rejects an IP that is already a cache key, including the device's own current IP, so
-            // re-saving the same address fails here.
-            if (PublicSet.Dic_SysBoxCache.ContainsKey(Txt_IP))
+            // Rejects an IP that is already a cache key for another device. The device's own
+            // current IP is allowed.
+            if (Txt_IP != PublicSet.cur_device.BoxIP && PublicSet.Dic_SysBoxCache.ContainsKey(Txt_IP))
             {
                 MessageBox.Error(Application.Current.Resources["MsgSysCommonIPError"].ToString());
                 return;
@@ -1396,9 +1398,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         if (!remi.Sign)
                         {
                             InitSign = false;
-                            // Rollback changes EnumValue on the selected entry itself instead of
-                            // selecting another entry in the list.
-                            SelectDataFormate.EnumValue = (int)SysConfig.dateFormat;
+                            // Rollback selects the list entry for the stored format again.
+                            SelectDataFormate = DataFormates[(int)SysConfig.dateFormat];
                             MessageBox.Error(remi.ErrorMsg);
                             InitSign = true;
                             return;
@@ -1431,7 +1432,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         if (!remi.Sign)
                         {
                             InitSign = false;
-                            SelectTslKind.EnumValue = (int)SysConfig.tsl.TSLProtocol;
+                            SelectTslKind = TslKinds[(int)SysConfig.tsl.TSLProtocol];
                             MessageBox.Error(remi.ErrorMsg);
                             InitSign = true;
                             return;
@@ -1449,7 +1450,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         if (!remi.Sign)
                         {
                             InitSign = false;
-                            SelectComBaudRateKind.EnumValue = (int)SysConfig.tsl.comBaudRate;
+                            SelectComBaudRateKind = ComBaudRateKinds[(int)SysConfig.tsl.comBaudRate];
                             MessageBox.Error(remi.ErrorMsg);
                             InitSign = true;
                             return;
@@ -1466,7 +1467,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         if (!remi.Sign)
                         {
                             InitSign = false;
-                            SelectComParityKind.EnumValue = (int)SysConfig.tsl.comParity;
+                            SelectComParityKind = ComParityKinds[(int)SysConfig.tsl.comParity];
                             MessageBox.Error(remi.ErrorMsg);
                             InitSign = true;
                             return;
@@ -1588,7 +1589,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                         if (!remi.Sign)
                         {
                             InitSign = false;
-                            SelectAlarmGlitter.EnumValue = SysConfig.AlarmGlitter;
+                            SelectAlarmGlitter = AlarmGlitterKinds.Find(s => s.EnumValue == SysConfig.AlarmGlitter) ?? AlarmGlitterKinds[0];
                             MessageBox.Error(remi.ErrorMsg);
                             InitSign = true;
                             return;
