@@ -229,8 +229,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConfViews
                 item.ModelName = listips[i];
                 ips.Add(item);
             }
-            // With no IPv4 address ips is empty and this throws.
-            ip_select = ips[0];
+            // With no IPv4 address ips is empty and no address is selected.
+            ip_select = ips.Count > 0 ? ips[0] : null;
         }
     }
     public class ModeState
