@@ -655,7 +655,9 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             // The font size is chosen so that one line of the name fits in the name row, which is
             // 8% of the clock height. For example, a height of 200 and a line spacing of 1.2 give
             // a size of 13.
-            myAnalogClockControl.FontSize = (int)((myAnalogClockControl.Height * 0.08) / font.LineSpacing);
+            int fontSize = (int)((myAnalogClockControl.Height * 0.08) / font.LineSpacing);
+            if (fontSize > 0)
+                myAnalogClockControl.FontSize = fontSize;
 
             if (tempBoxInfo?.boxInfo.BoxState == 1)
             {
