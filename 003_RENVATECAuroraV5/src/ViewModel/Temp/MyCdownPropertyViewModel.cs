@@ -668,7 +668,11 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                 // Font size is set so one line fills the 15% name row. The row height in
                 // device-independent units is divided by the font's LineSpacing and truncated to a
                 // whole number.
-                this.myDigtalClockControl.FontSize = (int)(0.15* this.myDigtalClockControl.Height / ff.LineSpacing);
+                int fontSize = (int)(0.15* this.myDigtalClockControl.Height / ff.LineSpacing);
+                if (fontSize > 0)
+                {
+                    this.myDigtalClockControl.FontSize = fontSize;
+                }
                 SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
                 byte? nullable = boxInfoCache?.boxInfo.BoxState;
                 int num = 1;
