@@ -531,11 +531,14 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             if (int.TryParse(OffsetHour, out hour))
             {
                 // Hours are capped at 24, not 23 as the mouse wheel wraps them, so a typed 24 is
-                // kept. A negative typed hour passes this check unchanged when its magnitude is 24
-                // or less.
-                if (Math.Abs(hour) > 24)
+                // kept. A negative typed hour becomes 0.
+                if (hour > 24)
                 {
                     hour = 24;
+                }
+                if (hour < 0)
+                {
+                    hour = 0;
                 }
             }
             else

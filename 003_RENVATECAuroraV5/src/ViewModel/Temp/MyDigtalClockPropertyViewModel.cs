@@ -279,6 +279,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                 return;
             }
             var cache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
+            var oldMode = DigtalClock.ClockMode;
             if (SelectClockStyle == ClockStyles[0])
             {
                 DigtalClock.ClockMode = (byte)(EnumDigtalClockShowType.YMD_HMS);
@@ -322,11 +323,12 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                 if (!cache.PreEdition)
                 {
                     var rs = AuroraSDK.SetCurTempleteDigtalClockModeService(cache?.boxInfo.ConKey, (byte)ScreenNumber.A, DigtalClock);
-                    // On a rejected mode change the picker is set again from the clock's stored
-                    // mode; that mode was already changed above, so the picker reflects the model,
-                    // not the device.
+                    // On a rejected mode change the clock's previous mode is restored and the
+                    // picker is set again from it, so the picker matches the device.
                     if (!rs.Sign)
                     {
+                        DigtalClock.ClockMode = oldMode;
+                        Swicht = false;
                         if (DigtalClock.ClockMode == (byte)EnumDigtalClockShowType.YMD_HMS)
                         {
                             SelectClockStyle = ClockStyles[0];
@@ -335,6 +337,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                         {
                             SelectClockStyle = ClockStyles[1];
                         }
+                        Swicht = true;
                         MessageBox.Error(rs.ErrorMsg);
                     }
                     else
@@ -565,9 +568,13 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             {
                 // Hour input is capped at 24, while the mouse wheel wraps hours within 0..23;
                 // minutes and seconds are clamped to 0..59 below.
-                if (Math.Abs(i) > 24)
+                if (i > 24)
                 {
                     i = 24;
+                }
+                if (i < 0)
+                {
+                    i = 0;
                 }
             }
             else
@@ -689,7 +696,11 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             }
             // The font size is chosen so that one line fits the 15% name row, using the font's
             // line spacing as the height of one unit of size.
-            myDigtalClockControl.FontSize = (int)(0.15 * myDigtalClockControl.Height / font.LineSpacing);
+            int fontSize = (int)(0.15 * myDigtalClockControl.Height / font.LineSpacing);
+            if (fontSize > 0)
+            {
+                myDigtalClockControl.FontSize = fontSize;
+            }
             if (cache?.boxInfo.BoxState == (byte)EnumBoxState.在线)
             {
                 if (!cache.PreEdition)
