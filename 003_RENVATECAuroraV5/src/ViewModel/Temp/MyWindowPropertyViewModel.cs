@@ -367,10 +367,12 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             {
                 if (!boxCache.PreEdition)
                 {
-                    // The device receives ISWindow before its WinName changes. The new name is
+                    // The device receives a copy of ISWindow carrying the new name. The new name is
                     // stored locally only after the device accepts the call, or when PreEdition
                     // skips the device.
-                    var reMsg = AuroraSDK.SetCurTempleteWindowNameService(boxCache?.boxInfo.ConKey, 0, ISWindow);
+                    var nisWindow = GeneralUtil_Bn.CloneWindow(ISWindow);
+                    nisWindow.WinName = textBox.Text.Trim();
+                    var reMsg = AuroraSDK.SetCurTempleteWindowNameService(boxCache?.boxInfo.ConKey, 0, nisWindow);
                     if (!reMsg.Sign)
                     {
                         HDControl.Controls.MessageBox.Error(reMsg.ErrorMsg);
@@ -722,61 +724,61 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             if (ISWindow.WinWidth == 0 || ISWindow.WinHeight == 0)
                 return;
             var boxCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
+            // Kept so a rejected call can restore the bitmask before RefreshWindow re-decodes
+            // the checkboxes from it.
+            var oldValue = ISWindow.UmdSwith;
+            // The bitmask is recomputed from the checkboxes in every state.
+            switch (CmdStr)
+            {
+                case "umd_switch":
+                    if (cb_umd)
+                        ISWindow.UmdSwith = 1;
+                    else
+                    {
+                        this.cb_umdName = false;
+                        this.cb_umdSource = false;
+                        ISWindow.UmdSwith = 0;
+                    }
+                    break;
+                case "umd_source_switch":
+                    cb_umd = true;
+                    if (cb_umdSource)
+                    {
+                        if (cb_umdName)
+                            ISWindow.UmdSwith = 7;
+                        else
+                            ISWindow.UmdSwith = 5;
+                    }
+                    else
+                    {
+                        if (cb_umdName)
+                            ISWindow.UmdSwith = 3;
+                        else
+                            ISWindow.UmdSwith = 1;
+                    }
+                    break;
+                case "umd_name_switch":
+                    cb_umd = true;
+                    if (cb_umdName)
+                    {
+                        if (cb_umdSource)
+                            ISWindow.UmdSwith = 7;
+                        else
+                            ISWindow.UmdSwith = 3;
+                    }
+                    else
+                    {
+                        if (cb_umdSource)
+                            ISWindow.UmdSwith = 5;
+                        else
+                            ISWindow.UmdSwith = 1;
+                    }
+                    break;
+            }
             if (boxCache?.boxInfo.BoxState == (int)BoxState.Windows)
             {
-                // Kept so a rejected call can restore the bitmask before RefreshWindow re-decodes
-                // the checkboxes from it.
-                var oldValue = ISWindow.UmdSwith;
                 if (!boxCache.PreEdition)
                 {
-                    // Only when not in PreEdition is the bitmask recomputed from the checkboxes.
-                    switch (CmdStr)
-                    {
-                        case "umd_switch":
-                            if (cb_umd)
-                                ISWindow.UmdSwith = 1;
-                            else
-                            {
-                                this.cb_umdName = false;
-                                this.cb_umdSource = false;
-                                ISWindow.UmdSwith = 0;
-                            }
-                            break;
-                        case "umd_source_switch":
-                            cb_umd = true;
-                            if (cb_umdSource)
-                            {
-                                if (cb_umdName)
-                                    ISWindow.UmdSwith = 7;
-                                else
-                                    ISWindow.UmdSwith = 5;
-                            }
-                            else
-                            {
-                                if (cb_umdName)
-                                    ISWindow.UmdSwith = 3;
-                                else
-                                    ISWindow.UmdSwith = 1;
-                            }
-                            break;
-                        case "umd_name_switch":
-                            cb_umd = true;
-                            if (cb_umdName)
-                            {
-                                if (cb_umdSource)
-                                    ISWindow.UmdSwith = 7;
-                                else
-                                    ISWindow.UmdSwith = 3;
-                            }
-                            else
-                            {
-                                if (cb_umdSource)
-                                    ISWindow.UmdSwith = 5;
-                                else
-                                    ISWindow.UmdSwith = 1;
-                            }
-                            break;
-                    }
                     var reMsg = AuroraSDK.SetCurTempleteWindowUMDInfoService(boxCache?.boxInfo.ConKey, 0, ISWindow);
                     if (!reMsg.Sign)
                     {
