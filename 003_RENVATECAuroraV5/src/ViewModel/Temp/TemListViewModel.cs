@@ -210,6 +210,8 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                 List<Byte> all_datas = new List<byte>();
                 Task.Run(() =>
                 {
+                    try
+                    {
                     var reMsg = AuroraSDK.SwitchTemplete(cur_dev_cache.boxInfo.ConKey, 0, temp_id, 0);
                     if (reMsg.Sign)
                     {
@@ -244,10 +246,14 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                     {
                         HDControl.Controls.MessageBox.Error(reMsg.ErrorMsg);
                     }
+                    }
+                    finally
+                    {
                     DispatcherHelper.UIDispatcher.Invoke(() =>
                     {
                         loadingwin.Close();
                     });
+                    }
                 });
                 loadingwin.ShowDialog();
             }
