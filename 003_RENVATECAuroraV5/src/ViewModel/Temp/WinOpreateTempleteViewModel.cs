@@ -374,10 +374,12 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
         private void BtnLeftCommandExcute(ListView lv)
         {
             //获取设备的信息缓存数据,用于设备当前的窗口是否来自于当前模板数据
+            if (PublicSet.cur_device == null) { return; }
             SysBoxInfoCache syscache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
             List<Templete> backTempIds = new List<Templete>();
             if (CmdStrCu.Equals("Import"))
             {
+                if (RightSelectedTemps == null) { return; }
                 List<object> rightListTemps = new List<object>(RightSelectedTemps);
                 foreach (object item in rightListTemps)
                 {
