@@ -81,6 +81,12 @@ namespace AuroraDevice
         /// <summary>The last image a whole upgrade (Prepare to End) wrote, padding included.</summary>
         public byte[] FirmwareImage { get; private set; }
 
+        /// <summary>
+        /// When set, each command-link frame goes out in three writes 50 ms apart (after 4 bytes
+        /// and at the middle), as a network may cut a frame across the SDK's reads.
+        /// </summary>
+        public bool SplitFrames { get; set; }
+
         /// <summary>Command links now open.</summary>
         public int LinkCount { get { lock (links) return links.Count; } }
 
@@ -205,7 +211,7 @@ namespace AuroraDevice
                     while (Frame.TryTakeRequest(buf, out byte gid, out byte cid, out byte[] payload))
                     {
                         Reply r = Handle(gid, cid, payload);
-                        if (r != null) Send(c, Frame.Pack(gid, cid, r.Status, r.Payload));
+                        if (r != null) Send(c, Frame.Pack(gid, cid, r.Status, r.Payload), SplitFrames);
                     }
                 }
             }
@@ -214,12 +220,26 @@ namespace AuroraDevice
             c.Close();
         }
 
-        private static void Send(TcpClient c, byte[] frame)
+        private static void Send(TcpClient c, byte[] frame, bool split = false)
         {
-            // One write per frame, so the SDK reads each frame whole.
+            // One write per frame unless split, so the SDK reads each frame whole.
             lock (c)
             {
-                try { c.GetStream().Write(frame, 0, frame.Length); }
+                try
+                {
+                    if (!split)
+                    {
+                        c.GetStream().Write(frame, 0, frame.Length);
+                        return;
+                    }
+                    c.NoDelay = true;
+                    int mid = Math.Max(5, frame.Length / 2);
+                    foreach (var (from, to) in new[] { (0, 4), (4, mid), (mid, frame.Length) })
+                    {
+                        c.GetStream().Write(frame, from, to - from);
+                        Thread.Sleep(50);
+                    }
+                }
                 catch (Exception) { }
             }
         }

@@ -67,6 +67,18 @@ namespace RENVATEC.Aurora.Tests.Sdk
         }
 
         [Fact]
+        public void Reply_CutAcrossReads_IsJoined()
+        {
+            using (var box = new Box())
+            {
+                // Each reply comes in three pieces: a part of the header, then the rest in two.
+                box.Device.SplitFrames = true;
+                Assert.Equal("Aurora-1600", ((BoxInfo)Ok(AuroraSDK.GetBoxInfo(box.Key))).BoxName);
+                Assert.Equal(0, (byte)Ok(AuroraSDK.GetSystemLanguage(box.Key)));
+            }
+        }
+
+        [Fact]
         public void EditNetWork_MakesTheReconnectGoToTheNewAddress()
         {
             using (var moved = new Box(connect: false, name: "Moved"))
