@@ -254,7 +254,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                 SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
                 // The device is sent the change only when BoxState is 1 and PreEdition is false.
                 // In PreEdition the edit is still marked as made, but nothing is sent.
-                if (boxInfoCache?.boxInfo.BoxState == 1)
+                if (boxInfoCache?.boxInfo.BoxState == (int)BoxState.Connected)
                 {
                     if (!boxInfoCache.PreEdition)
                     {
@@ -296,9 +296,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                 return;
             }
             SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
-            byte? nullable = boxInfoCache?.boxInfo.BoxState;
-            int num = 1;
-            if (((int)nullable.GetValueOrDefault() == num) && nullable.HasValue)
+            if (boxInfoCache?.boxInfo.BoxState == (int)BoxState.Connected)
             {
                 if (!boxInfoCache.PreEdition)
                 {
@@ -484,9 +482,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             // while Swicht is still true.
             this.CountdownClock = GetCountdownClock(this.CountdownClock);          
             SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
-            byte? nullable = boxInfoCache?.boxInfo.BoxState;
-            int num = 1;
-            if (((int)nullable.GetValueOrDefault() == num) && nullable.HasValue)
+            if (boxInfoCache?.boxInfo.BoxState == (int)BoxState.Connected)
             {
                 if (!boxInfoCache.PreEdition)
                 {
@@ -641,7 +637,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             }
             else
             {
-                Rect rc_realSize = new Rect((double)this.CountdownClock.ClockLeft, (double)this.CountdownClock.ClockTop, (double)this.CountdownClock.ClockWidth, (double)this.CountdownClock.ClockHeight);
+                Rect rc_realSize = new Rect(this.CountdownClock.ClockLeft, this.CountdownClock.ClockTop, this.CountdownClock.ClockWidth, this.CountdownClock.ClockHeight);
                 rc_realSize = this.GetSuitableRect(rc_realSize, 0.26, true);
                 // Model coordinates are in device pixels. SizeScale converts them to on-screen
                 // units for the margin, width and height of the preview control.
@@ -674,9 +670,7 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                     this.myDigtalClockControl.FontSize = fontSize;
                 }
                 SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
-                byte? nullable = boxInfoCache?.boxInfo.BoxState;
-                int num = 1;
-                if (((int)nullable.GetValueOrDefault() == num) && nullable.HasValue)
+                if (boxInfoCache?.boxInfo.BoxState == (int)BoxState.Connected)
                 {
                     if (!boxInfoCache.PreEdition)
                     {
@@ -728,28 +722,26 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             }
             else
             {
-                SysBoxInfoCache node = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);               
-                System.Drawing.Size rc_realSize = node.SysConfig.canvasInfo.GetRealSize();
-                Rect rc_realRect = new Rect((double)this.CountdownClock.ClockLeft, (double)this.CountdownClock.ClockTop, (double)this.CountdownClock.ClockWidth, (double)this.CountdownClock.ClockHeight);
+                SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);               
+                System.Drawing.Size rc_realSize = boxInfoCache.SysConfig.canvasInfo.GetRealSize();
+                Rect rc_realRect = new Rect(this.CountdownClock.ClockLeft, this.CountdownClock.ClockTop, this.CountdownClock.ClockWidth, this.CountdownClock.ClockHeight);
                 rc_realRect = this.GetSuitableRect(rc_realRect, 0.26, true);
                 this.CountdownClock.ClockTop = (int)rc_realRect.Y;
                 this.CountdownClock.ClockLeft = (int)rc_realRect.X;
                 double sizescale = this.myDigtalClockControl.SizeScale;
                 Thickness thickness = new Thickness((this.CountdownClock.ClockLeft * sizescale), (this.CountdownClock.ClockTop * sizescale), 0.0, 0.0);
                 this.myDigtalClockControl.Margin = thickness;
-                byte? nullable = node?.boxInfo.BoxState;
-                int num2 = 1;
-                if (((int)nullable.GetValueOrDefault() == num2) && nullable.HasValue)
+                if (boxInfoCache?.boxInfo.BoxState == (int)BoxState.Connected)
                 {
-                    if (!node.PreEdition)
+                    if (!boxInfoCache.PreEdition)
                     {
-                        ReMsgInfo msgInfo = AuroraSDK.SetCurTempleteCountdownClockSize(node?.boxInfo.ConKey, 0, this.CountdownClock);
+                        ReMsgInfo msgInfo = AuroraSDK.SetCurTempleteCountdownClockSize(boxInfoCache?.boxInfo.ConKey, 0, this.CountdownClock);
                         if (!msgInfo.Sign)
                         {
                             MessageBox.Error(msgInfo.ErrorMsg, null);
                         }
                     }
-                    node.SetBeenEdited(true);
+                    boxInfoCache.SetBeenEdited(true);
                 }
                 OldCountDownClock = (CountdownClock)CountdownClock.Clone();
                 this.GetUISelfAdaption(this.myDigtalClockControl);
@@ -780,28 +772,26 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
             }
             else
             {
-                SysBoxInfoCache node = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);               
-                System.Drawing.Size rc_realSize = node.SysConfig.canvasInfo.GetRealSize();
-                Rect rc_realRect = new Rect((double)this.CountdownClock.ClockLeft, (double)this.CountdownClock.ClockTop, (double)this.CountdownClock.ClockWidth, (double)this.CountdownClock.ClockHeight);
+                SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);               
+                System.Drawing.Size rc_realSize = boxInfoCache.SysConfig.canvasInfo.GetRealSize();
+                Rect rc_realRect = new Rect(this.CountdownClock.ClockLeft, this.CountdownClock.ClockTop, this.CountdownClock.ClockWidth, this.CountdownClock.ClockHeight);
                 rc_realRect = this.GetSuitableRect(rc_realRect, 0.26, true);
                 this.CountdownClock.ClockTop = (int)rc_realRect.Y;
                 this.CountdownClock.ClockLeft = (int)rc_realRect.X;
                 double sizescale = this.myDigtalClockControl.SizeScale;
                 Thickness thickness = new Thickness((this.CountdownClock.ClockLeft * sizescale), (this.CountdownClock.ClockTop * sizescale), 0.0, 0.0);
                 this.myDigtalClockControl.Margin = thickness;
-                byte? nullable = node?.boxInfo.BoxState;
-                int num2 = 1;
-                if (((int)nullable.GetValueOrDefault() == num2) && nullable.HasValue)
+                if (boxInfoCache?.boxInfo.BoxState == (int)BoxState.Connected)
                 {
-                    if (!node.PreEdition)
+                    if (!boxInfoCache.PreEdition)
                     {
-                        ReMsgInfo msgInfo = AuroraSDK.SetCurTempleteCountdownClockSize(node?.boxInfo.ConKey, 0, this.CountdownClock);
+                        ReMsgInfo msgInfo = AuroraSDK.SetCurTempleteCountdownClockSize(boxInfoCache?.boxInfo.ConKey, 0, this.CountdownClock);
                         if (!msgInfo.Sign)
                         {
                             MessageBox.Error(msgInfo.ErrorMsg, null);
                         }
                     }
-                    node.SetBeenEdited(true);
+                    boxInfoCache.SetBeenEdited(true);
                 }
                 OldCountDownClock = (CountdownClock)CountdownClock.Clone();
                 this.GetUISelfAdaption(this.myDigtalClockControl);
@@ -834,8 +824,8 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
         /// </summary>
         private Rect GetSuitableRect(Rect real_rect, double model, bool isWidthMain = true)
         {
-            SysBoxInfoCache node = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
-            System.Drawing.Size real = node.SysConfig.canvasInfo.GetRealSize();
+            SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);
+            System.Drawing.Size real = boxInfoCache.SysConfig.canvasInfo.GetRealSize();
             if (isWidthMain)
             {
                 real_rect.Height = real_rect.Width * model;
@@ -1044,26 +1034,26 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
         /// </summary>
         private bool JudgeWindowRect(CountdownClock clock)
         {
-            SysBoxInfoCache node = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);          
-            System.Drawing.Size rc_realSize = node.SysConfig.canvasInfo.GetRealSize();
+            SysBoxInfoCache boxInfoCache = PublicSet.GetBoxInfoCache(PublicSet.cur_device.BoxIP);          
+            System.Drawing.Size rc_realSize = boxInfoCache.SysConfig.canvasInfo.GetRealSize();
             // Left equal to the canvas width is accepted here. GetSuitableRect later moves the
             // rect so it fits.
-            if ((((clock.ClockLeft < 0) || (clock.ClockLeft > rc_realSize.Width))))
+            if (clock.ClockLeft < 0 || clock.ClockLeft > rc_realSize.Width)
             {
                 clock.ClockLeft = OldCountDownClock.ClockLeft;
                 return false;
             }
-            else if ((((clock.ClockTop < 0) || (clock.ClockTop > rc_realSize.Height))))
+            else if (clock.ClockTop < 0 || clock.ClockTop > rc_realSize.Height)
             {
                 clock.ClockTop = OldCountDownClock.ClockTop;
                 return false;
             }
-            else if (((clock.ClockWidth < 0)))
+            else if (clock.ClockWidth < 0)
             {
                 clock.ClockWidth = OldCountDownClock.ClockWidth;
                 return false;
             }
-            else if (((clock.ClockHeight < 0)))
+            else if (clock.ClockHeight < 0)
             {
                 clock.ClockHeight = OldCountDownClock.ClockHeight;
                 return false;
