@@ -567,15 +567,15 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                     iSWindow.WinID = (byte)window.Id;
                     // Alarm bits: bit 0 is video miss, bit 1 is audio miss, bit 2 is video black.
                     // For example, Alarm = 5 turns on video miss and video black.
-                    iSWindow.AlarmSwitch.VideoMissAlarm = ((((byte)window.Alarm >> 0) & 1) == 1 ? 1 : 0) != 0 ? true : false;
-                    iSWindow.AlarmSwitch.AudioMissAlarm = ((((byte)window.Alarm >> 1) & 1) == 1 ? 1 : 0) != 0 ? true : false;
-                    iSWindow.AlarmSwitch.VideoBlackAlarm = ((((byte)window.Alarm >> 2) & 1) == 1 ? 1 : 0) != 0 ? true : false;
+                    iSWindow.AlarmSwitch.VideoMissAlarm = (((byte)window.Alarm >> 0) & 1) == 1;
+                    iSWindow.AlarmSwitch.AudioMissAlarm = (((byte)window.Alarm >> 1) & 1) == 1;
+                    iSWindow.AlarmSwitch.VideoBlackAlarm = (((byte)window.Alarm >> 2) & 1) == 1;
                     iSWindow.AudioSwitch = (byte)window.AudioMeter;
                     // BorderRelation and UmdRelation use the same layout: bit 0 is left tally, bit
                     // 1 is right tally, bit 2 is alarm.
-                    iSWindow.BorderRelation.LeftTallyState = ((((byte)window.BorderRelation >> 0) & 1) == 1 ? true : false);
-                    iSWindow.BorderRelation.RightTallyState = ((((byte)window.BorderRelation >> 1) & 1) == 1 ? true : false);
-                    iSWindow.BorderRelation.AlarmState = ((((byte)window.BorderRelation >> 2) & 1) == 1 ? true : false);
+                    iSWindow.BorderRelation.LeftTallyState = (((byte)window.BorderRelation >> 0) & 1) == 1;
+                    iSWindow.BorderRelation.RightTallyState = (((byte)window.BorderRelation >> 1) & 1) == 1;
+                    iSWindow.BorderRelation.AlarmState = (((byte)window.BorderRelation >> 2) & 1) == 1;
                     iSWindow.BorderSwitch = (byte)window.Border;
                     iSWindow.DisplayMode = (byte)window.DisplayMode;
                     iSWindow.ISID = (byte)window.SoueceId;
@@ -586,9 +586,9 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                     // Every element takes the loaded template's ID, so later per-template removals
                     // by ID also catch these elements.
                     iSWindow.TempleteID = (byte)template.Id;
-                    iSWindow.UmdRelation.LeftTallyState = ((((byte)window.UmdRelation >> 0) & 1) == 1 ? true : false);
-                    iSWindow.UmdRelation.RightTallyState = ((((byte)window.UmdRelation >> 1) & 1) == 1 ? true : false);
-                    iSWindow.UmdRelation.AlarmState = ((((byte)window.UmdRelation >> 2) & 1) == 1 ? true : false);
+                    iSWindow.UmdRelation.LeftTallyState = (((byte)window.UmdRelation >> 0) & 1) == 1;
+                    iSWindow.UmdRelation.RightTallyState = (((byte)window.UmdRelation >> 1) & 1) == 1;
+                    iSWindow.UmdRelation.AlarmState = (((byte)window.UmdRelation >> 2) & 1) == 1;
                     iSWindow.UmdSwith = (byte)window.Umd;
                     iSWindow.WinHeight = window.Height;
                     iSWindow.WinID = (byte)window.Id;
