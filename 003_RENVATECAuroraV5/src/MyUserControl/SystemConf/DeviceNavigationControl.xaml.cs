@@ -185,19 +185,19 @@ namespace RENVATEC.AuroraV5.MyUserControl.SystemConf
                             btn.Tag = box;
                             box.IsSelected = bBox.IsSelected;
                             if (box.IsSelected)
-                            switch (box.BoxState)
-                            {
-                                case 0:
-                                    Btn_BoxState.ImageSource = new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/images/Offline.png"));
-                                    break;
-                                case 1:
-                                    Btn_BoxState.ImageSource = new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/images/Online.png"));
-                                    break;
-                                case 2:
-                                    Btn_BoxState.ImageSource = new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/images/Offline.png"));
-                                    break;
+                                switch (box.BoxState)
+                                {
+                                    case 0:
+                                        Btn_BoxState.ImageSource = new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/images/Offline.png"));
+                                        break;
+                                    case 1:
+                                        Btn_BoxState.ImageSource = new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/images/Online.png"));
+                                        break;
+                                    case 2:
+                                        Btn_BoxState.ImageSource = new BitmapImage(new Uri("pack://application:,,,/RENVATEC.AuroraV5;component/Resources/images/Offline.png"));
+                                        break;
 
-                            }
+                                }
                             // This leaves the queued action after the first button whose IP
                             // matches, so at most one button is updated per message.
                             return;

@@ -148,33 +148,32 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf {
                 List<byte> all_datas = new List<byte>();
                 Task.Run(() => {
                     try {
-                    var rm = AuroraSDK.ExportSystemConfigService(cur_dev_cache.boxInfo.ConKey, is_sys, is_isset, is_layout);
-                    if(rm.Sign) {
-                        all_datas = (List<byte>)rm.Data;
+                        var rm = AuroraSDK.ExportSystemConfigService(cur_dev_cache.boxInfo.ConKey, is_sys, is_isset, is_layout);
+                        if(rm.Sign) {
+                            all_datas = (List<byte>)rm.Data;
 
-                        // FileMode.Create overwrites an existing file at this path.
-                        using(FileStream fs = new FileStream(TxtFilePath, FileMode.Create)) {
-                            fs.Write(all_datas.ToArray(), 0, all_datas.Count);
-                            fs.Flush();
+                            // FileMode.Create overwrites an existing file at this path.
+                            using(FileStream fs = new FileStream(TxtFilePath, FileMode.Create)) {
+                                fs.Write(all_datas.ToArray(), 0, all_datas.Count);
+                                fs.Flush();
+                            }
+
+                            MessageBox.Success(Application.Current.Resources["MsgDeviceExportSuccess"].ToString(), null);
                         }
-
-                        MessageBox.Success(Application.Current.Resources["MsgDeviceExportSuccess"].ToString(), null);
-                    }
-                    else {
-                        MessageBox.Error(rm.ErrorMsg, null);
-                    }
+                        else {
+                            MessageBox.Error(rm.ErrorMsg, null);
+                        }
                     }
                     catch(Exception ex) {
                         MessageBox.Error(ex.Message, null);
                     }
                     finally {
-
-                    // The path is cleared and the window closed on both success and failure, so
-                    // the user must pick a path again before the next export.
-                    DispatcherHelper.UIDispatcher.Invoke(() => {
-                        TxtFilePath = "";
-                        loadingwin.Close();
-                    });
+                        // The path is cleared and the window closed on both success and failure, so
+                        // the user must pick a path again before the next export.
+                        DispatcherHelper.UIDispatcher.Invoke(() => {
+                            TxtFilePath = "";
+                            loadingwin.Close();
+                        });
                     }
                 });
 

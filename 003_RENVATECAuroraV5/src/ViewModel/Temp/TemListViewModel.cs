@@ -212,47 +212,47 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                 {
                     try
                     {
-                    var reMsg = AuroraSDK.SwitchTemplete(cur_dev_cache.boxInfo.ConKey, 0, temp_id, 0);
-                    if (reMsg.Sign)
-                    {
-                        all_datas = reMsg.Data as List<Byte>;
-                        // Deserializing and updating the canvas touch UI objects, so they run on
-                        // the UI dispatcher and not on the worker thread.
-                        DispatcherHelper.UIDispatcher.Invoke(() =>
+                        var reMsg = AuroraSDK.SwitchTemplete(cur_dev_cache.boxInfo.ConKey, 0, temp_id, 0);
+                        if (reMsg.Sign)
                         {
-                            var domin = XmlHelper.XmlDeSerialize<Aurora1600_4K>(all_datas.ToArray());
-                            if (domin != null)
+                            all_datas = reMsg.Data as List<Byte>;
+                            // Deserializing and updating the canvas touch UI objects, so they run on
+                            // the UI dispatcher and not on the worker thread.
+                            DispatcherHelper.UIDispatcher.Invoke(() =>
                             {
-                                CommonServiceLocator.ServiceLocator.Current.GetInstance<TempContentViewModel>().SwitchTemplete(domin);
-
-                                // Only a custom template (type 1) with a matching id becomes
-                                // CurTemplete. If several match, the last one wins; if none
-                                // matches, CurTemplete keeps its old value.
-                                for (int i = 0; i < cur_dev_cache.Templetes.Count; i++)
+                                var domin = XmlHelper.XmlDeSerialize<Aurora1600_4K>(all_datas.ToArray());
+                                if (domin != null)
                                 {
-                                    if (cur_dev_cache.Templetes[i].TempleteID == temp_id && cur_dev_cache.Templetes[i].TempleteType == 1)
+                                    CommonServiceLocator.ServiceLocator.Current.GetInstance<TempContentViewModel>().SwitchTemplete(domin);
+
+                                    // Only a custom template (type 1) with a matching id becomes
+                                    // CurTemplete. If several match, the last one wins; if none
+                                    // matches, CurTemplete keeps its old value.
+                                    for (int i = 0; i < cur_dev_cache.Templetes.Count; i++)
                                     {
-                                        cur_dev_cache.CurTemplete = cur_dev_cache.Templetes[i];
+                                        if (cur_dev_cache.Templetes[i].TempleteID == temp_id && cur_dev_cache.Templetes[i].TempleteType == 1)
+                                        {
+                                            cur_dev_cache.CurTemplete = cur_dev_cache.Templetes[i];
+                                        }
                                     }
                                 }
-                            }
-                            else
-                            {
-                                HDControl.Controls.MessageBox.Error(Application.Current.Resources["MsgTemListXmlPraseError"].ToString());
-                            }
-                        });
-                    }
-                    else
-                    {
-                        HDControl.Controls.MessageBox.Error(reMsg.ErrorMsg);
-                    }
+                                else
+                                {
+                                    HDControl.Controls.MessageBox.Error(Application.Current.Resources["MsgTemListXmlPraseError"].ToString());
+                                }
+                            });
+                        }
+                        else
+                        {
+                            HDControl.Controls.MessageBox.Error(reMsg.ErrorMsg);
+                        }
                     }
                     finally
                     {
-                    DispatcherHelper.UIDispatcher.Invoke(() =>
-                    {
-                        loadingwin.Close();
-                    });
+                        DispatcherHelper.UIDispatcher.Invoke(() =>
+                        {
+                            loadingwin.Close();
+                        });
                     }
                 });
                 loadingwin.ShowDialog();

@@ -1118,23 +1118,23 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                     {
                                         try
                                         {
-                                        ReMsgInfo result = AuroraSDK.ExportTemplete(cur_dev_cache.boxInfo.ConKey, (byte)0, temp_ids);
-                                        if (result.Sign)
-                                        {
-                                            byte[] data = ((List<byte>)result.Data).ToArray();
-                                            // FileMode.Create overwrites an existing file at the
-                                            // chosen path.
-                                            using (FileStream fs = new FileStream(opreate_vm.TempFilePath, FileMode.Create))
+                                            ReMsgInfo result = AuroraSDK.ExportTemplete(cur_dev_cache.boxInfo.ConKey, (byte)0, temp_ids);
+                                            if (result.Sign)
                                             {
-                                                fs.Write(data, 0, data.Length);
-                                                fs.Flush();
+                                                byte[] data = ((List<byte>)result.Data).ToArray();
+                                                // FileMode.Create overwrites an existing file at the
+                                                // chosen path.
+                                                using (FileStream fs = new FileStream(opreate_vm.TempFilePath, FileMode.Create))
+                                                {
+                                                    fs.Write(data, 0, data.Length);
+                                                    fs.Flush();
+                                                }
+                                                MessageBox.Success(Application.Current.Resources["MsgTemExportSuccess"].ToString());
                                             }
-                                            MessageBox.Success(Application.Current.Resources["MsgTemExportSuccess"].ToString());
-                                        }
-                                        else
-                                        {
-                                            MessageBox.Error(result.ErrorMsg);
-                                        }
+                                            else
+                                            {
+                                                MessageBox.Error(result.ErrorMsg);
+                                            }
                                         }
                                         catch (Exception ex)
                                         {
@@ -1142,10 +1142,10 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                         }
                                         finally
                                         {
-                                        DispatcherHelper.UIDispatcher.Invoke(() =>
-                                        {
-                                            loading.Close();
-                                        });
+                                            DispatcherHelper.UIDispatcher.Invoke(() =>
+                                            {
+                                                loading.Close();
+                                            });
                                         }
                                     });
                                 }
