@@ -305,9 +305,8 @@ namespace RENVATEC.Aurora.Core.Protocol
             {
                 try
                 {
-                        // IsSocketConnected returns true when the link is considered lost. The
-                        // request then fails at once and reconnect begins.
-                        if (IsSocketConnected())
+                        // When the link is lost, the request fails at once and reconnect begins.
+                        if (IsSocketLost())
                         {
                               if (!this.ReconStartSign)
                             {
@@ -409,7 +408,7 @@ namespace RENVATEC.Aurora.Core.Protocol
         {
             lock (obj)
             {
-                if (IsSocketConnected())
+                if (IsSocketLost())
                 {
                     if (!this.ReconStartSign)
                     {
@@ -434,7 +433,7 @@ namespace RENVATEC.Aurora.Core.Protocol
         /// Poll takes microseconds, so 3000 waits 3 ms. Readable-with-nothing-pending or not
         /// connected is treated as lost.
         /// </summary>
-        private bool IsSocketConnected()
+        private bool IsSocketLost()
         {
             if(  socket.Poll(3000, SelectMode.SelectRead) && socket.Available == 0)
             {

@@ -81,7 +81,7 @@ namespace RENVATEC.Aurora.Core.Protocol
                 {
                     // True means the link is lost. An upgrade request fails outright, and no
                     // reconnect is started.
-                    if (IsSocketConnected())
+                    if (IsSocketLost())
                     {
                         throw new SDKException(ErrorType.NetworkError, "Group:" + req[2].ToString("X2") + ",Cmd:" + req[3].ToString("X2") + " Send faild，break...");
                     }
@@ -121,7 +121,7 @@ namespace RENVATEC.Aurora.Core.Protocol
             }
         }
 
-        private bool IsSocketConnected()
+        private bool IsSocketLost()
         {
             if (socket.Poll(3000, SelectMode.SelectRead) && socket.Available == 0)
             {
