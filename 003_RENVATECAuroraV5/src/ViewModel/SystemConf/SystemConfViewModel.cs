@@ -558,7 +558,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
         /// <summary>
         /// 是否为删除语言操作
         /// </summary>
-        private bool IdDelectLang = false;
+        private bool IsDelectLang = false;
 
         public SystemConfViewModel()
         {
@@ -597,7 +597,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
         {
             // This flag makes the language combo handler ignore the selection change caused by the
             // deletion.
-            IdDelectLang = true;
+            IsDelectLang = true;
             // When the device is online, it must accept the delete first. On failure, nothing
             // local changes, and the flag is cleared.
             if (SysConfig.box.BoxState == 1)
@@ -605,7 +605,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                 ReMsgInfo remi = AuroraSDK.DelectCustomLanguage(SysConfig.box.ConKey, (int)LanguageModuleType.SYSTEM);
                 if (!remi.Sign)
                 {
-                    IdDelectLang = false;
+                    IsDelectLang = false;
                     MessageBox.Error(remi.ErrorMsg);
                     return;
                 }
@@ -626,7 +626,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     ReMsgInfo remi = AuroraSDK.SetSystemLanguage(SysConfig.box.ConKey, (byte)LanguageType.ENGLISH);//模拟下设置英文 同步
                     if (!remi.Sign)
                     {
-                        IdDelectLang = false;
+                        IsDelectLang = false;
                         return;
                     }
                 }
@@ -638,7 +638,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             // Refresh removes the Custom entry, because MultiLang is now false, and selects the
             // stored language again.
             Refresh();
-            IdDelectLang = false;
+            IsDelectLang = false;
         }
         public void RefreshCustomLanguahe()
         {
@@ -1367,7 +1367,7 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
                     #region 语言设置
                     // This skips the selection changes made by DelectLanguage, which sets the
                     // language on the device itself.
-                    if (IdDelectLang)
+                    if (IsDelectLang)
                     {
                         return;
                     }
