@@ -2378,9 +2378,7 @@ namespace RENVATEC.Aurora.Core
                                 PushBoxTemperature temperature = new PushBoxTemperature();
                                 temperature.BoxT = ByteUtil.Bytes2ToInt(new byte[] { data[0], data[1] }, true);
                                 temperature.BoxP0 = ByteUtil.Bytes2ToInt(new byte[] { data[2], data[3] }, true);
-                                // BoxP1 is read from data[3] and data[4], which overlaps BoxP0's
-                                // second byte.
-                                temperature.BoxP1 = ByteUtil.Bytes2ToInt(new byte[] { data[3], data[4] }, true);
+                                temperature.BoxP1 = ByteUtil.Bytes2ToInt(new byte[] { data[4], data[5] }, true);
                                 Evt_ReceivePushData(null, temperature, ip);
                             }
                             else if(recv[2] == 1 && recv[3] == 33)
@@ -2417,7 +2415,7 @@ namespace RENVATEC.Aurora.Core
                                 // stored connection has this IP, pair.Value is null and the catch
                                 // reports the error.
                                 var pair = Dic_Coon.FirstOrDefault(s => s.Value.MainConn.IP == ip);
-                                double ver = double.Parse(pair.Value.ProtocalVersion);
+                                double ver = double.Parse(pair.Value.ProtocalVersion, System.Globalization.CultureInfo.InvariantCulture);
                                     // From version 1.3 on, the milliseconds are a 16-bit value in
                                     // data[8] and data[9], replacing the single byte in data[7].
                                     // Older chassis report whole seconds only.
