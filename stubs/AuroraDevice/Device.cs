@@ -82,10 +82,13 @@ namespace AuroraDevice
         public byte[] FirmwareImage { get; private set; }
 
         /// <summary>
-        /// When set, each command-link frame goes out in three writes 50 ms apart (after 4 bytes
+        /// When set, each reply frame goes out in three writes 50 ms apart (after 4 bytes
         /// and at the middle), as a network may cut a frame across the SDK's reads.
         /// </summary>
         public bool SplitFrames { get; set; }
+
+        /// <summary>When set, the next command-link reply is not sent (a reply lost on the way).</summary>
+        public bool DropNextReply { get; set; }
 
         /// <summary>Command links now open.</summary>
         public int LinkCount { get { lock (links) return links.Count; } }
@@ -211,7 +214,8 @@ namespace AuroraDevice
                     while (Frame.TryTakeRequest(buf, out byte gid, out byte cid, out byte[] payload))
                     {
                         Reply r = Handle(gid, cid, payload);
-                        if (r != null) Send(c, Frame.Pack(gid, cid, r.Status, r.Payload), SplitFrames);
+                        if (r != null && DropNextReply) DropNextReply = false;
+                        else if (r != null) Send(c, Frame.Pack(gid, cid, r.Status, r.Payload), SplitFrames);
                     }
                 }
             }
@@ -307,7 +311,7 @@ namespace AuroraDevice
                             default: ok = false; break;
                         }
                         byte[] reply = Frame.PackUpgrade(target, op, new[] { ok ? (byte)0x80 : (byte)0x81 });
-                        s.Write(reply, 0, reply.Length);
+                        Send(c, reply, SplitFrames);
                     }
                 }
             }

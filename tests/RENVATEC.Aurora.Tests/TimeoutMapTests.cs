@@ -8,6 +8,7 @@ namespace RENVATEC.Aurora.Tests
     /// <summary>
     /// timeout.conf rules: every request waits as long as the key "gid-0xCC[-ps]" says.
     /// </summary>
+    [Collection("Sdk")]
     public class TimeoutMapTests
     {
         [Fact]

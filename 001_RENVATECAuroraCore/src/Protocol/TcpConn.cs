@@ -35,7 +35,7 @@ namespace RENVATEC.Aurora.Core.Protocol
 
          /// <summary>
          /// Group and command bytes of the last request that timed out, so its late reply can be
-         /// discarded rather than returned to the next caller.
+         /// discarded rather than returned to the next caller, until that command is sent again.
          /// </summary>
          private int[] TimeOutData=null;
 
@@ -315,6 +315,17 @@ namespace RENVATEC.Aurora.Core.Protocol
 
                             throw new SDKException(ErrorType.NetworkError, "Group:" + req[2].ToString("X2") + ",Cmd:" + req[3].ToString("X2") + " 发送失败，网络中断,已启动断线重连...");
                         }
+                        lock (thisobj)
+                        {
+                            // The same command sent again cannot tell the timed-out request's late
+                            // reply from its own, so the marker ends here and a reply already
+                            // waiting is dropped.
+                            if (TimeOutData != null && TimeOutData[0] == req[2] && TimeOutData[1] == req[3])
+                            {
+                                TimeOutData = null;
+                                comon_data = null;
+                            }
+                        }
                         if (socket.Send(req) == req.Length)
                         {
                             MyLog.Logger_Debug("Send->Group:" + req[2].ToString("X2") + ",Cmd:" + req[3].ToString("X2") + ",Data:" + ByteUtil.Join(req, " "), LogType.SDK);
@@ -363,6 +374,7 @@ namespace RENVATEC.Aurora.Core.Protocol
                                     }
                                     else if(TimeOutData!= null && recv_data[2] == TimeOutData[0] && recv_data[3] == TimeOutData[1])
                                     {
+                                         recv_data = null;
                                          comon_data = null;
                                          TimeOutData = null;
                                          continue;

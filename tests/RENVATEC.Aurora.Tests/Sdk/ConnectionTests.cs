@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Text;
 using RENVATEC.Aurora.Core;
 using RENVATEC.Aurora.Core.Entity;
 using Xunit;
@@ -75,6 +77,29 @@ namespace RENVATEC.Aurora.Tests.Sdk
                 box.Device.SplitFrames = true;
                 Assert.Equal("Aurora-1600", ((BoxInfo)Ok(AuroraSDK.GetBoxInfo(box.Key))).BoxName);
                 Assert.Equal(0, (byte)Ok(AuroraSDK.GetSystemLanguage(box.Key)));
+            }
+        }
+
+        [Fact]
+        public void Request_AfterALostReply_TakesItsOwnReply()
+        {
+            using (var box = new Box())
+            {
+                TimeoutMap.LoadTimeoutConf(new MemoryStream(Encoding.UTF8.GetBytes("1-0x02=2000\n")));
+                try
+                {
+                    box.Device.DropNextReply = true;
+                    Assert.False(AuroraSDK.GetBoxInfo(box.Key).Sign);
+                    // The late reply never comes: the same command sent again takes its own reply
+                    // at once, not after another wait.
+                    var took = Stopwatch.StartNew();
+                    Assert.Equal("Aurora-1600", ((BoxInfo)Ok(AuroraSDK.GetBoxInfo(box.Key))).BoxName);
+                    Assert.InRange(took.ElapsedMilliseconds, 0, 1000);
+                }
+                finally
+                {
+                    TimeoutMap.loadTimeoutConf();
+                }
             }
         }
 
