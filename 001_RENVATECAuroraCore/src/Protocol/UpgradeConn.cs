@@ -95,9 +95,15 @@ namespace RENVATEC.Aurora.Core.Protocol
 
                         EndPoint tmpRemote = (EndPoint)new IPEndPoint(IPAddress.Any, 0);
 
-                        // On TCP this returns whatever one read yields, so a reply split across
-                        // reads comes back partial.
+                        // A reply split across reads is read on until the length in bytes 3..4
+                        // (counting from byte 5, before the XOR byte) is in.
                         ReceiveLen = socket.ReceiveFrom(Buf, ref tmpRemote);
+                        int readLen = ReceiveLen;
+                        while (readLen > 0 && (ReceiveLen < 5 || ReceiveLen < ByteUtil.Bytes2ToInt(new byte[] { Buf[3], Buf[4] }, false) + 6))
+                        {
+                            readLen = socket.Receive(Buf, ReceiveLen, Buf.Length - ReceiveLen, SocketFlags.None);
+                            ReceiveLen += readLen;
+                        }
                         recv_data = new byte[ReceiveLen];
                         Array.Copy(Buf, 0, recv_data, 0, ReceiveLen);
                     if (recv_data == null)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -87,7 +88,7 @@ namespace RENVATEC.Aurora.Tests.Sdk
                 AuroraSDK.Aurora_RegistPushService(box.Key);
                 box.Device.Group1.Temperature = 515;
                 var t = box.Push<PushBoxTemperature>(() => AuroraSDK.GetBoxTemperature(box.Key));
-                Assert.Equal((515, 401), (t.BoxT, t.BoxP0));
+                Assert.Equal((515, 401, 389), (t.BoxT, t.BoxP0, t.BoxP1));
 
                 var fans = box.Push<List<PushFanInfo>>(() => AuroraSDK.GetFanInfos(box.Key));
                 Assert.Equal(new[] { (0, 0), (1, 0), (2, 1) }, fans.Select(f => (f.FanID, f.FansState)));
@@ -95,18 +96,28 @@ namespace RENVATEC.Aurora.Tests.Sdk
         }
 
         [Theory]
-        [InlineData("1.2")]
-        [InlineData("1.3")]
-        public void SystemTime_IsSetAndArrivesAsAPush(string protocol)
+        [InlineData("1.2", null)]
+        [InlineData("1.3", null)]
+        // A host culture with a decimal comma and a dot between thousands still reads 1.2.
+        [InlineData("1.2", "de-DE")]
+        public void SystemTime_IsSetAndArrivesAsAPush(string protocol, string culture)
         {
-            using (var box = new Box(protocol))
+            CultureInfo.DefaultThreadCurrentCulture = culture == null ? null : new CultureInfo(culture);
+            try
             {
-                AuroraSDK.Aurora_RegistPushService(box.Key);
-                var when = new DateTime(2031, 2, 3, 4, 5, 6, 700);
-                Ok(AuroraSDK.SetSystemTime(box.Key, when));
-                var now = box.Push<DateTime>(() => AuroraSDK.GetSystemTime(box.Key));
-                // Before 1.3 the milliseconds are neither set nor pushed.
-                Assert.InRange(now, when.AddMilliseconds(-700), when.AddSeconds(3));
+                using (var box = new Box(protocol))
+                {
+                    AuroraSDK.Aurora_RegistPushService(box.Key);
+                    var when = new DateTime(2031, 2, 3, 4, 5, 6, 700);
+                    Ok(AuroraSDK.SetSystemTime(box.Key, when));
+                    var now = box.Push<DateTime>(() => AuroraSDK.GetSystemTime(box.Key));
+                    // Before 1.3 the milliseconds are neither set nor pushed.
+                    Assert.InRange(now, when.AddMilliseconds(-700), when.AddSeconds(3));
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
             }
         }
 
@@ -176,11 +187,15 @@ namespace RENVATEC.Aurora.Tests.Sdk
             }
         }
 
-        [Fact]
-        public void FirmwareUpgrade_SendsTheWholeImage()
+        [Theory]
+        [InlineData(false)]
+        // Each reply comes in three pieces.
+        [InlineData(true)]
+        public void FirmwareUpgrade_SendsTheWholeImage(bool splitReplies)
         {
             using (var box = new Box(connect: false))
             {
+                box.Device.SplitFrames = splitReplies;
                 byte[] image = Enumerable.Range(0, 4000).Select(i => (byte)(i * 13 + 1)).ToArray();
                 var steps = new List<string>();
                 Ok(AuroraSDK.FirmwareUpgrade(box.Ip, image, steps.Add));
