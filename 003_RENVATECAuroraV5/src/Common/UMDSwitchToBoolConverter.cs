@@ -26,7 +26,7 @@ namespace RENVATEC.AuroraV5.Common
             {
                 protocalVersion = "1.0";
             }
-            double doubleVer = double.Parse(protocalVersion);
+            double doubleVer = double.Parse(protocalVersion, CultureInfo.InvariantCulture);
 
             var param = (string)parameter;
             switch (param)
@@ -60,7 +60,7 @@ namespace RENVATEC.AuroraV5.Common
             {
                 protocalVersion = "1.0";
             }
-            double doubleVer = double.Parse(protocalVersion);
+            double doubleVer = double.Parse(protocalVersion, CultureInfo.InvariantCulture);
 
             byte umdSwith = CommonServiceLocator.ServiceLocator.Current.GetInstance<MyWindowPropertyViewModel>().ISWindow.UmdSwith;
             bool isChecked = ((umdSwith >> 1) & 1) == 1 ? true : false;
@@ -71,7 +71,7 @@ namespace RENVATEC.AuroraV5.Common
             {
                 switch ((string)parameter)
                 {
-                    case "1":
+                    case "2":
                         if (bValue)
                         {
                             return 4 + (isChecked ? 2 : 0) + 1;
@@ -80,7 +80,7 @@ namespace RENVATEC.AuroraV5.Common
                         {
                             return isChecked ? 3 : 0;
                         }
-                    case "2":
+                    case "1":
                         if (bValue)
                         {
                             return 2 + (isChecked2 ? 4 : 0) + 1;

@@ -393,7 +393,7 @@ namespace RENVATEC.AuroraV5.ViewModel.InputConf
                         // ProtocalVersion is parsed as a double and must be at least 1.2 to send
                         // the second black threshold; a connected device below that has the value
                         // reverted and is told the setting is not allowed, so it is never sent.
-                        if (double.Parse(box?.boxInfo.ProtocalVersion) >= 1.2)
+                        if (double.Parse(box?.boxInfo.ProtocalVersion, System.Globalization.CultureInfo.InvariantCulture) >= 1.2)
                         {
                             info = AuroraSDK.SetSourceInfo(box?.boxInfo.ConKey, inSource);
                             if (info.Sign == false)
