@@ -201,6 +201,8 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
         }
         private int volume = 0;
         private bool ismute = false;
+        /// <summary>The last volume send; the next one runs after it, so the box ends at the last value.</summary>
+        private Task volumeSend = Task.CompletedTask;
         private void BtnVolumeControlExcute(ImageButton button)
         {
             if (!switchCtr)
@@ -346,11 +348,12 @@ namespace RENVATEC.AuroraV5.ViewModel.SystemConf
             if (cur_dev_cache != null && cur_dev_cache.boxInfo.BoxState == 1)
             {
                 // Sent on a worker thread so the slider does not stall while the box replies; the
-                // task reads AudioOutSetting when it runs, so it sends whatever value is current
-                // at that moment.
-                Task.Run(() =>
+                // task sends a copy of the settings taken now, after the sends before it.
+                string conKey = cur_dev_cache.boxInfo.ConKey;
+                AudioOutSetting setting = AudioOutSetting.Clone();
+                volumeSend = volumeSend.ContinueWith(t =>
                 {
-                    var ret = AuroraSDK.SetAudioInfoService(cur_dev_cache.boxInfo.ConKey, AudioOutSetting);
+                    var ret = AuroraSDK.SetAudioInfoService(conKey, setting);
                     if (!ret.Sign)
                     {
                         MessageBox.Error(ret.ErrorMsg);
