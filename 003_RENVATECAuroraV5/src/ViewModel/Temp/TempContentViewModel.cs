@@ -1965,8 +1965,8 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                         }
                         if (cur_dev_cache?.boxInfo.BoxState == (int)BoxState.Connected)
                         {
-                            // In normal mode the device clears the template first. The edited flag
-                            // is set only on this path, not in pre-edition.
+                            // In normal mode the device clears the template first; in pre-edition
+                            // the canvas alone is cleared and marked edited, to be pushed later.
                             if (!cur_dev_cache.PreEdition)
                             {
                                 ReMsgInfo result = AuroraSDK.ClearCurTempleteElement(cur_dev_cache?.boxInfo.ConKey, (byte)0);
@@ -1975,12 +1975,12 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                                     MessageBox.Error(result.ErrorMsg);
                                     return;
                                 }
-                                cur_dev_cache.SetBeenEdited(true);
                             }
                             // The selection is dropped before clearing, so no panel keeps editing
                             // an element that is gone.
                             control.SelectElementInfo = null;
                             control.RemoveElement(true);
+                            cur_dev_cache.SetBeenEdited(true);
                         }
                         else if (cur_dev_cache?.boxInfo.BoxState == (int)BoxState.Offline)
                         {
@@ -2102,15 +2102,15 @@ namespace RENVATEC.AuroraV5.ViewModel.Temp
                             MessageBox.Error(result.ErrorMsg);
                             return;
                         }
+                        // The edited flag is cleared once the device has taken the push.
+                        cur_dev_cache.BeenEdited = false;
+                        DispatcherHelper.UIDispatcher.Invoke(() =>
+                        {
+                            loadingwin.Close();
+                        });
+                        MessageBox.Success(Application.Current.Resources["MsgTemApplicationPreediting"].ToString());
                     }));
                 }));
-                // The edited flag is cleared once the push has been queued.
-                cur_dev_cache.BeenEdited = false;
-                DispatcherHelper.UIDispatcher.Invoke(() =>
-                {
-                    loadingwin.Close();
-                });
-                MessageBox.Success(Application.Current.Resources["MsgTemApplicationPreediting"].ToString());
             });
             loadingwin.ShowDialog();
         }
